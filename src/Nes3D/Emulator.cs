@@ -115,9 +115,9 @@ namespace Nes3D {
     public void RunFrame(int count) {
       engine.RunFrame(count);
     }
-    void OnApplicationFocus(bool lostFocus) {
+    void OnApplicationFocus(bool hasFocus) {
       if(engine != null) {
-        if(lostFocus) {
+        if(!hasFocus) {
           engine.Suspend();
         } else {
           engine.Resume();

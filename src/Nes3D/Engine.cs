@@ -158,7 +158,6 @@ namespace Nes3D {
       onEnd();
       quitting = true;
       timer.Stop();
-      timer = null;
     }
 
     public void Suspend() {

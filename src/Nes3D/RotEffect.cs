@@ -71,7 +71,7 @@ namespace Nes3D
 
                 // Completing the running tweens jumps to their end values, so the rotation is
                 // restored afterwards to start the new tilt from the current pose.
-                transform.DOComplete();
+                tran.DOComplete();
                 tran.rotation = orgRot;
 
                 Sequence seq = DOTween.Sequence();

@@ -1,0 +1,356 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using ProtoBuf;
+using UnityEngine;
+using Nes3D.Engine3D;
+
+namespace Nes3D
+{
+    /// <summary>
+    /// The user's settings, kept in settings.dat under persistentDataPath: read by Emulator.Awake,
+    /// written by the engine thread at quit. Listeners compare the raised names with
+    /// ReferenceEquals, so every name is raised as a literal (interned) string.
+    /// </summary>
+    [ProtoContract]
+    public class SettingManager : INotifyPropertyChanged
+    {
+        public static SettingManager Ins { get; private set; } = new SettingManager();
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private static string FilePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "settings.dat"); }
+        }
+
+        [ProtoMember(1, IsRequired = true)] private float gameSpeed = 0;
+        [ProtoMember(2, IsRequired = true)] private float volume = 1;
+        [ProtoMember(3, IsRequired = true)] private int vrMode = 0;
+        [ProtoMember(4, IsRequired = true)] private bool mapEnable = true;
+        [ProtoMember(5, IsRequired = true)] private int graphicQuality = 2;
+        [ProtoMember(6, IsRequired = true)] private int vSync = 1;
+        [ProtoMember(7, IsRequired = true)] private int frameRate = 60;
+        [ProtoMember(8, IsRequired = true)] private bool tilting = true;
+        [ProtoMember(9, IsRequired = true)] private bool samePalette = true;
+        [ProtoMember(10, IsRequired = true)] private int spriteTolerance = 1;
+        [ProtoMember(11, IsRequired = true)] private int scanDirection = 0;
+        [ProtoMember(12, IsRequired = true)] private SelectionMode selectionMode = SelectionMode.Shape3D;
+        [ProtoMember(13, IsRequired = true)] private LightConfig light = new LightConfig();
+        [ProtoMember(14, IsRequired = true)] private LayerConfig layer = new LayerConfig();
+        [ProtoMember(15, OverwriteList = true)] private List<RecordedPattern3D> savedPattern3D = Presets("Preset");
+        [ProtoMember(16, OverwriteList = true)] private List<RecordedPattern3D> saveAnimPattern3D = Presets("Anim");
+
+        /// <summary>
+        /// Replaces Ins with the saved settings, or with the defaults when there is no readable
+        /// file, and applies quality, vsync and frame rate. Listeners subscribe after it
+        /// (Emulator.Awake runs first).
+        /// </summary>
+        public void Load()
+        {
+            SettingManager loaded = null;
+            if (File.Exists(FilePath))
+            {
+                try
+                {
+                    using (var f = File.OpenRead(FilePath))
+                        loaded = Serializer.Deserialize<SettingManager>(f);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogWarning("Settings: " + FilePath + " unreadable, defaults used: " + e.Message);
+                }
+            }
+            Ins = loaded ?? new SettingManager();
+            Ins.Complete();
+            QualitySettings.SetQualityLevel(Ins.graphicQuality);
+            QualitySettings.vSyncCount = Ins.vSync;
+            Application.targetFrameRate = Ins.frameRate;
+        }
+
+        /// <summary>
+        /// Called on the engine thread at quit; a failure is logged, so the thread still quits.
+        /// </summary>
+        public void Save()
+        {
+            try
+            {
+                var mem = new MemoryStream();
+                Serializer.Serialize(mem, this);
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                File.WriteAllBytes(FilePath, mem.ToArray());
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("Settings not saved: " + e);
+            }
+        }
+
+        // A file from an older build may lack parts: fill them from the defaults.
+        private void Complete()
+        {
+            if (light == null) light = new LightConfig();
+            if (layer == null) layer = new LayerConfig();
+            layer.Complete();
+            savedPattern3D = Complete(savedPattern3D, "Preset");
+            saveAnimPattern3D = Complete(saveAnimPattern3D, "Anim");
+        }
+
+        private static List<RecordedPattern3D> Complete(List<RecordedPattern3D> list, string name)
+        {
+            list = list ?? new List<RecordedPattern3D>();
+            list.RemoveAll(r => r == null);
+            var defaults = Presets(name);
+            for (int i = list.Count; i < defaults.Count; ++i)
+                list.Add(defaults[i]);
+            foreach (var r in list)
+                if (r.p3D == null) r.p3D = new Pattern3D();
+            return list;
+        }
+
+        private static List<RecordedPattern3D> Presets(string name)
+        {
+            var list = new List<RecordedPattern3D>();
+            for (int i = 1; i <= 5; ++i)
+                list.Add(new RecordedPattern3D { name = name + " " + i, p3D = new Pattern3D() });
+            return list;
+        }
+
+        private void Raise(string name)
+        {
+            var handler = PropertyChanged;
+            if (handler != null)
+                handler(this, new PropertyChangedEventArgs(name));
+        }
+
+        public float GameSpeed
+        {
+            get { return gameSpeed; }
+            set { if (gameSpeed != value) { gameSpeed = value; Raise("GameSpeed"); } }
+        }
+
+        public float Volume
+        {
+            get { return volume; }
+            set { if (volume != value) { volume = value; Raise("Volume"); } }
+        }
+
+        /// <summary>Index into XRSettings.supportedDevices ("None", "Oculus", "OpenVR").</summary>
+        public int VrMode
+        {
+            get { return vrMode; }
+            set { if (vrMode != value) { vrMode = value; Raise("VrMode"); } }
+        }
+
+        public bool MapEnable
+        {
+            get { return mapEnable; }
+            set { if (mapEnable != value) { mapEnable = value; Raise("MapEnable"); } }
+        }
+
+        public int GraphicQuality
+        {
+            get { return graphicQuality; }
+            set
+            {
+                if (graphicQuality == value) return;
+                graphicQuality = value;
+                QualitySettings.SetQualityLevel(value);
+                Raise("GraphicQuality");
+            }
+        }
+
+        public int VSync
+        {
+            get { return vSync; }
+            set
+            {
+                if (vSync == value) return;
+                vSync = value;
+                QualitySettings.vSyncCount = value;
+                Raise("VSync");
+            }
+        }
+
+        public int FrameRate
+        {
+            get { return frameRate; }
+            set
+            {
+                if (frameRate == value) return;
+                frameRate = value;
+                Application.targetFrameRate = value;
+                Raise("FrameRate");
+            }
+        }
+
+        public bool Tilting
+        {
+            get { return tilting; }
+            set { if (tilting != value) { tilting = value; Raise("TiltingId"); } }
+        }
+
+        public bool SamePalette
+        {
+            get { return samePalette; }
+            set { if (samePalette != value) { samePalette = value; Raise("SamePaletteId"); } }
+        }
+
+        public int SpriteTolerance
+        {
+            get { return spriteTolerance; }
+            set { if (spriteTolerance != value) { spriteTolerance = value; Raise("SpriteToleranceId"); } }
+        }
+
+        public int ScanDirection
+        {
+            get { return scanDirection; }
+            set { if (scanDirection != value) { scanDirection = value; Raise("ScanDirectionId"); } }
+        }
+
+        public SelectionMode SelectionMode
+        {
+            get { return selectionMode; }
+            set { if (selectionMode != value) { selectionMode = value; Raise("SelectionModeId"); } }
+        }
+
+        public LightConfig Light
+        {
+            get { return light; }
+        }
+
+        public LayerConfig Layer
+        {
+            get { return layer; }
+        }
+
+        public List<RecordedPattern3D> SavedPattern3D
+        {
+            get { return savedPattern3D; }
+            set { savedPattern3D = value; Raise("SavePatternId"); }
+        }
+
+        public List<RecordedPattern3D> SaveAnimPattern3D
+        {
+            get { return saveAnimPattern3D; }
+            set { saveAnimPattern3D = value; Raise("SaveAnimPatternId"); }
+        }
+
+        /// <summary>
+        /// The scene's light; LightControl.transform.LookAt(Direction) aims it at that point.
+        /// </summary>
+        [ProtoContract]
+        public class LightConfig
+        {
+            [ProtoMember(1, IsRequired = true)] private Vector3 direction = new Vector3(0.3f, -0.5f, 1f);
+            [ProtoMember(2, IsRequired = true)] private Color color = new Color(1, 1, 1, 1);
+            [ProtoMember(3, IsRequired = true)] private float intensity = 1;
+
+            public Vector3 Direction
+            {
+                get { return direction; }
+                set { if (!direction.Equals(value)) { direction = value; Ins.Raise("Light.Direction"); } }
+            }
+
+            public Color Color
+            {
+                get { return color; }
+                set { if (!color.Equals(value)) { color = value; Ins.Raise("Light.Color"); } }
+            }
+
+            public float Intensity
+            {
+                get { return intensity; }
+                set { if (intensity != value) { intensity = value; Ins.Raise("Light.Intensity"); } }
+            }
+        }
+
+        /// <summary>
+        /// How the 3D engine puts shapes in depth: one LayerP per ZLayer, the layer new shapes
+        /// get, and whether layers are picked automatically.
+        /// </summary>
+        [ProtoContract]
+        public class LayerConfig
+        {
+            [ProtoMember(1, IsRequired = true)] private bool auto = true;
+            [ProtoMember(2, IsRequired = true)] private ZLayer defLayer;
+            [ProtoMember(3, OverwriteList = true)] private LayerP[] layers;
+
+            public LayerConfig()
+            {
+                Complete();
+            }
+
+            internal void Complete()
+            {
+                int n = Enum.GetValues(typeof(ZLayer)).Length;
+                if (layers != null && layers.Length >= n)
+                    return;
+                var all = new LayerP[n];
+                for (int i = 0; i < n; ++i)
+                    all[i] = layers != null && i < layers.Length ? layers[i] : new LayerP { Offset = i * 16 };
+                layers = all;
+            }
+
+            public bool Auto
+            {
+                get { return auto; }
+                set { if (auto != value) { auto = value; Ins.Raise("Layer.Auto"); } }
+            }
+
+            public ZLayer DefLayer
+            {
+                get { return defLayer; }
+                set { defLayer = value; }
+            }
+
+            public LayerP this[int index]
+            {
+                get { return layers[index]; }
+            }
+
+            public LayerP this[ZLayer layer]
+            {
+                get { return layers[(int)layer]; }
+            }
+        }
+
+        [ProtoContract]
+        public class LayerP
+        {
+            [ProtoMember(1, IsRequired = true)] private float offset;
+            [ProtoMember(2, IsRequired = true)] private Alignment aligned = Alignment.Center;
+
+            /// <summary>Depth of the layer in scene units.</summary>
+            public float Offset
+            {
+                get { return offset; }
+                set { offset = value; }
+            }
+
+            public Alignment Aligned
+            {
+                get { return aligned; }
+                set { aligned = value; }
+            }
+
+            /// <summary>
+            /// Share of a shape's depth that lies behind the layer offset: Front 0, Center 0.5,
+            /// Back 1.
+            /// </summary>
+            public float Coef
+            {
+                get
+                {
+                    switch (aligned)
+                    {
+                        case Alignment.Front: return 0;
+                        case Alignment.Back: return 1;
+                        default: return 0.5f;
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,199 @@
+// Stand-in for the engine's player and its scene: builds in code the objects the scripts' fields
+// name, wires those fields, and runs the frame loop at 60 Hz until the window closes.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Nes3D;
+using Nes3D.UI;
+using Nes3D.Utils;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class Player
+    {
+        /// <summary>
+        /// The scene's root scripts in creation order: Emulator first, so its Awake and Start run
+        /// before the rest. Fields name the others (Speaker, Video3D, LightControl and its Light,
+        /// the map camera, TexEditorController...), which are made as children.
+        /// </summary>
+        static readonly Type[] Roots =
+        {
+            typeof(Emulator), typeof(Misc), typeof(Gamepads), typeof(InControl.InControlManager),
+            typeof(HedgehogTeam.EasyTouch.EasyTouch), typeof(CameraControl), typeof(RotEffect),
+            typeof(CameraResolution), typeof(CursorManager), typeof(UIController),
+            typeof(SettingController), typeof(EditorController), typeof(VRRaycaster),
+            typeof(OVRResetOrientation), typeof(OVRWaitCursor),
+        };
+
+        static readonly List<Component> scene = new List<Component>();
+        static readonly Stopwatch clock = Stopwatch.StartNew();
+        static double next;
+
+        public static int Main(string[] args)
+        {
+            int frames = 300;
+            string lua = null;
+            foreach (var arg in args)
+            {
+                if (arg.StartsWith("--frames="))
+                    frames = int.Parse(arg.Substring(9));
+                else if (arg.StartsWith("--lua="))
+                    lua = arg.Substring(6);
+            }
+            Load();
+            using var env = lua == null ? null : new XLua.LuaEnv();
+            env?.DoString(File.ReadAllText(lua));
+            for (int i = 1; i < frames && !Application.HasQuit; ++i)
+                Step();
+            return Close() ? 0 : 1;
+        }
+
+        public static void Load()
+        {
+            scene.Clear();
+            var roots = new List<GameObject>();
+            foreach (var type in Roots)
+            {
+                if (scene.Any(c => c.GetType() == type))
+                    continue;
+                var go = new GameObject(type.Name);
+                go.SetActive(false);
+                roots.Add(go);
+                if (type == typeof(CameraControl))
+                    // CameraControl moves the rig; the main camera sits at its origin.
+                    Make(typeof(Camera), "Main Camera", go).gameObject.tag = "MainCamera";
+                Wire(Add(go, type));
+            }
+            foreach (var go in roots)
+                go.SetActive(true);
+            Step();
+        }
+
+        /// <summary>Runs frames, each at its 60 Hz time.</summary>
+        public static void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames; ++i)
+            {
+                double wait = next - clock.Elapsed.TotalSeconds;
+                if (wait > 0)
+                    Thread.Sleep(TimeSpan.FromSeconds(wait));
+                // A late frame is not caught up: the next one comes a frame's time after it.
+                next = Math.Max(next, clock.Elapsed.TotalSeconds) + 1.0 / 60;
+                PlayerLoop.RunFrame();
+            }
+        }
+
+        /// <summary>Closes the window as a user does, then clears the scene; returns whether the
+        /// program quit by itself.</summary>
+        public static bool Close()
+        {
+            Application.Quit();
+            for (int i = 0; i < 300 && !Application.HasQuit; ++i)
+                Step();
+            bool quit = Application.HasQuit;
+            if (!quit && Engine.Ins != null && !Engine.Ins.quitting)
+            {
+                // The QUIT path failed: the worker is stopped so it does not outlive the scene.
+                Debug.LogError("Player: the engine did not quit");
+                Engine.Ins.quitting = true;
+                Engine.Ins.StartFrame.Set();
+                Thread.Sleep(200);
+            }
+            PlayerLoop.DestroyAll();
+            scene.Clear();
+            return quit;
+        }
+
+        static Component Add(GameObject go, Type type)
+        {
+            var c = go.GetComponent(type) ?? go.AddComponent(type);
+            scene.Add(c);
+            return c;
+        }
+
+        /// <summary>A child object holding a component of type; controls get a label.</summary>
+        static Component Make(Type type, string name, GameObject parent)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            if (type == typeof(GameObject))
+                return go.transform;
+            if (type == typeof(Button))
+                go.AddComponent<Image>();
+            var c = Add(go, type);
+            if (c is Button || c is Toggle)
+            {
+                var label = new GameObject("Text");
+                label.transform.SetParent(go.transform, false);
+                label.AddComponent<Text>().text = name;
+            }
+            return c;
+        }
+
+        /// <summary>
+        /// Fills every null serialized field of a Component or GameObject type (arrays and lists
+        /// too), each control under a parent of its own; own scripts are shared and wired in turn.
+        /// </summary>
+        static void Wire(Component owner)
+        {
+            var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            for (var t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(flags | BindingFlags.DeclaredOnly))
+                {
+                    bool serialized = f.IsPublic ? !f.IsDefined(typeof(NonSerializedAttribute)) : f.IsDefined(typeof(SerializeField));
+                    if (!serialized || f.GetValue(owner) != null)
+                        continue;
+                    var ft = f.FieldType;
+                    var elem = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+                    if (elem == null)
+                    {
+                        if (Usable(ft))
+                            f.SetValue(owner, Field(ft, f.Name, owner));
+                        continue;
+                    }
+                    if (!Usable(elem))
+                        continue;
+                    int n = f.Name.StartsWith("save") ? 5 : f.Name == "colorButtons" || f.Name == "sizeButtons" ? 4 : 3;
+                    var row = new GameObject(f.Name);
+                    row.transform.SetParent(owner.transform, false);
+                    var items = Array.CreateInstance(elem, n);
+                    for (int i = 0; i < n; ++i)
+                    {
+                        var c = Make(elem, f.Name == "sizeButtons" ? (1 << i).ToString() : f.Name + i, row);
+                        if (ft.IsGenericType)
+                            Add(c.gameObject, typeof(NameChangeableButton));
+                        items.SetValue(elem == typeof(GameObject) ? c.gameObject : c, i);
+                    }
+                    f.SetValue(owner, ft.IsArray ? items : Activator.CreateInstance(ft, items));
+                }
+            }
+        }
+
+        static bool Usable(Type t)
+        {
+            return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+        }
+
+        static object Field(Type type, string name, Component owner)
+        {
+            // An own script already in the scene is shared rather than made twice.
+            bool own = typeof(MonoBehaviour).IsAssignableFrom(type) && (type.Namespace == null || type.Namespace.StartsWith("Nes3D"));
+            var c = own ? scene.FirstOrDefault(x => type.IsInstanceOfType(x)) : null;
+            if (c == null)
+            {
+                var holder = new GameObject(name);
+                holder.transform.SetParent(owner.transform, false);
+                c = Make(type, name, holder);
+                if (own)
+                    Wire(c);
+            }
+            return type == typeof(GameObject) ? c.gameObject : c;
+        }
+    }
+}

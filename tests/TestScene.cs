@@ -1,0 +1,99 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+/// <summary>
+/// Helpers every test shares: a private home folder for the program's files, captured log lines,
+/// hand-made ROM files and frame stepping. Load a scene with Player.Load() and close it with
+/// Player.Close() in a finally.
+/// </summary>
+public static class TestScene
+{
+    /// <summary>
+    /// Application.dataPath and persistentDataPath of this test process. Info's app folder (quick.sav,
+    /// 3dn/) is its parent, also private to the process.
+    /// </summary>
+    public static string Home { get; private set; }
+
+    /// <summary>Every message logged through Debug since the process started (thread-safe).</summary>
+    public static readonly LogList Logs = new LogList();
+
+    [ModuleInitializer]
+    internal static void Init()
+    {
+        Home = Path.Combine(Path.GetTempPath(), "nes3d-tests-" + Environment.ProcessId, "home");
+        if (Directory.Exists(Path.GetDirectoryName(Home)))
+            Directory.Delete(Path.GetDirectoryName(Home), true);
+        Directory.CreateDirectory(Home);
+        Application.dataPath = Home;
+        Application.persistentDataPath = Home;
+        Application.logMessageReceived += (condition, stackTrace, type) => Logs.Add(condition);
+    }
+
+    /// <summary>
+    /// Writes an iNES file: header "NES\x1A", one 16 KB PRG bank and one 8 KB CHR bank whose first
+    /// `tiles` tiles are non-empty (their bytes depend on seed). A relative path lands in Home; a
+    /// ".zip" path gets a zip holding the ROM as "game.nes". Returns the full path.
+    /// </summary>
+    public static string Rom(string path, int tiles = 8, byte seed = 1)
+    {
+        if (!Path.IsPathRooted(path))
+            path = Path.Combine(Home, path);
+        var rom = new byte[16 + 16384 + 8192];
+        new byte[] { (byte)'N', (byte)'E', (byte)'S', 0x1A, 1, 1 }.CopyTo(rom, 0);
+        for (int i = 0; i < tiles * 16; ++i)
+            rom[16 + 16384 + i] = (byte)(seed + i * 7 + 1);
+        if (Path.GetExtension(path) == ".zip")
+        {
+            File.Delete(path);
+            using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
+            using (var s = zip.CreateEntry("game.nes").Open())
+                s.Write(rom, 0, rom.Length);
+        }
+        else
+            File.WriteAllBytes(path, rom);
+        return path;
+    }
+
+    /// <summary>Steps frames until cond holds, at most maxFrames; returns whether it held.</summary>
+    public static bool WaitUntil(Func<bool> cond, int maxFrames = 300)
+    {
+        for (int i = 0; i < maxFrames; ++i)
+        {
+            if (cond())
+                return true;
+            Player.Step();
+        }
+        return cond();
+    }
+
+    /// <summary>Whether any captured log line contains text.</summary>
+    public static bool Logged(string text)
+    {
+        return Logs.Any(l => l != null && l.Contains(text));
+    }
+
+    public sealed class LogList : IEnumerable<string>
+    {
+        readonly List<string> lines = new List<string>();
+
+        public void Add(string line) { lock (lines) lines.Add(line); }
+        public void Clear() { lock (lines) lines.Clear(); }
+        public int Count { get { lock (lines) return lines.Count; } }
+        public string this[int i] { get { lock (lines) return lines[i]; } }
+        public bool Contains(string line) { lock (lines) return lines.Contains(line); }
+
+        /// <summary>Enumerates a snapshot, so the engine thread may log meanwhile.</summary>
+        public IEnumerator<string> GetEnumerator()
+        {
+            lock (lines) return lines.ToList().GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+}
