@@ -30,6 +30,19 @@ namespace UnityEngine
             typeof(OVRResetOrientation), typeof(OVRWaitCursor),
         };
 
+        /// <summary>The choices the scene gives its dropdowns (by script and field).</summary>
+        static readonly Dictionary<string, string[]> Choices = new Dictionary<string, string[]>
+        {
+            { "SettingController.quality", QualitySettings.names },
+            { "SettingController.vrMode", XR.XRSettings.supportedDevices },
+            { "SettingController.vSync", new[] { "Don't Sync", "Every V Blank", "Every Second V Blank" } },
+            { "SettingController.scanDirection", new[] { "Top", "Left", "Bottom", "Right" } },
+            { "EditorController.layer", Enum.GetNames(typeof(Nes3D.Engine3D.ZLayer)) },
+            { "EditorController.mode", Enum.GetNames(typeof(Nes3D.Engine3D.SelectionMode)) },
+            { "EditorController.geo", new[] { "0", "1", "2", "3", "4", "5" } },
+            { "TexEditorController.mode", new[] { "Palette", "Direct" } },
+        };
+
         static readonly List<Component> scene = new List<Component>();
         static readonly Stopwatch clock = Stopwatch.StartNew();
         static double next;
@@ -153,8 +166,18 @@ namespace UnityEngine
                     var elem = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
                     if (elem == null)
                     {
-                        if (Usable(ft))
-                            f.SetValue(owner, Field(ft, f.Name, owner));
+                        if (!Usable(ft))
+                            continue;
+                        var value = Field(ft, f.Name, owner);
+                        f.SetValue(owner, value);
+                        if (value is Dropdown d && Choices.TryGetValue(t.Name + "." + f.Name, out var choices))
+                            d.AddOptions(choices.ToList());
+                        else if (value is Slider s && f.Name == "gameSpeed")
+                        {
+                            // Each step is 7.5 frames a second: 30 to 90 Hz.
+                            s.minValue = -4;
+                            s.maxValue = 4;
+                        }
                         continue;
                     }
                     if (!Usable(elem))

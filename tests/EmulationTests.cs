@@ -1,8 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using Nes3D;
+using Nes3D.Engine3D;
 using UnityEngine;
 using Xunit;
 
@@ -41,6 +43,20 @@ public class EmulationTests : IDisposable
         return Engine.frameCounter - start;
     }
 
+    /// <summary>Whether the frame on show holds the first CHR tile of rom.</summary>
+    static bool Shows(string rom)
+    {
+        long low = BitConverter.ToInt64(File.ReadAllBytes(rom), 16 + 16384);
+        return FrameManager.Ins.OnlineFrame.tiles.Any(t => t.data.low == low);
+    }
+
+    /// <summary>Frames a second the engine runs while the player steps the given frames.</summary>
+    static double Rate(int frames)
+    {
+        var clock = Stopwatch.StartNew();
+        return FramesDuring(frames) / clock.Elapsed.TotalSeconds;
+    }
+
     [Fact]
     public void PausePlayAndSteppingWhilePaused()
     {
@@ -54,7 +70,7 @@ public class EmulationTests : IDisposable
 
         Emu.Play();
         Assert.True(TestScene.WaitUntil(() => Engine.IsRunning));
-        Assert.InRange(FramesDuring(30), 20, 40);
+        Assert.InRange(Rate(60), 45, 75);
 
         Emu.TogglePlayPause();
         Assert.True(TestScene.WaitUntil(() => Engine.IsPaused));
@@ -79,7 +95,7 @@ public class EmulationTests : IDisposable
         SettingManager.Ins.GameSpeed = 4;
         Assert.Equal(4, Engine.Speed);
         // Each speed step adds 7.5 frames a second: 90 Hz.
-        Assert.InRange(FramesDuring(60), 75, 105);
+        Assert.InRange(Rate(120), 75, 105);
         SettingManager.Ins.GameSpeed = 0;
         Assert.Equal(0, Engine.Speed);
     }
@@ -106,7 +122,8 @@ public class EmulationTests : IDisposable
     [Fact]
     public void SavedStateRestoresGameAndRomName()
     {
-        Open(TestScene.Rom("first.nes", seed: 1), "first.nes");
+        var first = TestScene.Rom("first.nes", seed: 1);
+        Open(first, "first.nes");
         var state = Path.Combine(TestScene.Home, "state.txt");
         Emu.SaveState(state);
         state = Path.ChangeExtension(state, "sav");
@@ -115,12 +132,12 @@ public class EmulationTests : IDisposable
         var other = TestScene.Rom("second.nes", seed: 9);
         Open(other, "second.nes");
         Emu.Open(state);
-        Assert.True(TestScene.WaitUntil(() => Engine.RomName == "first.nes" && Engine.IsRunning));
+        Assert.True(TestScene.WaitUntil(() => Engine.RomName == "first.nes" && Engine.IsRunning && Shows(first)));
         Assert.True(TestScene.WaitUntil(() => TestScene.Logged("Analytics: Load Save name=first.nes")));
 
         Open(other, "second.nes");
         Emu.LoadState(state);
-        Assert.True(TestScene.WaitUntil(() => Engine.RomName == "first.nes" && Engine.IsRunning));
+        Assert.True(TestScene.WaitUntil(() => Engine.RomName == "first.nes" && Engine.IsRunning && Shows(first)));
     }
 
     [Fact]

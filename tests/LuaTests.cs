@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using Nes3D;
 using Nes3D.Engine3D;
 using UnityEngine;
@@ -35,11 +36,11 @@ public class LuaTests : IDisposable
     [Fact]
     public void ScriptReadsRomNameAndPadState()
     {
+        RunRom("lua.nes");
         Input.SetKey(KeyCode.RightArrow, true);
         try
         {
             Player.Step(2);
-            for (int i = 0; i < 10; ++i) { Console.WriteLine("DBG " + Gamepads.Ins.State + " " + Input.GetKey(KeyCode.RightArrow) + " " + Gamepads.Ins[0].GetBindingTexts(0)[1]); Player.Step(); }
             var r = env.DoString("return CS.Nes3D.Info.Ins.RomName, CS.Nes3D.Gamepads.Ins.State");
             Assert.Equal("lua.nes", r[0]);
             Assert.Equal(128L, r[1]);
@@ -78,23 +79,29 @@ public class LuaTests : IDisposable
         Assert.Null(r[3]);
     }
 
+    static int Handlers()
+    {
+        var field = typeof(FrameManager).GetField("onNewPatternTracked", BindingFlags.NonPublic | BindingFlags.Instance);
+        return ((Delegate)field.GetValue(FrameManager.Ins))?.GetInvocationList().Length ?? 0;
+    }
+
     [Fact]
     public void ScriptSubscribesToNewTrackedPatterns()
     {
         RunRom("track.nes");
+        int before = Handlers();
         env.DoString(@"
             fm = CS.Nes3D.Engine3D.FrameManager.Ins
             tracked = 0
             onTracked = function() tracked = tracked + 1 end
             fm:onNewPatternTracked('+', onTracked)
             fm.tracker:Start(fm:GetShape(0).shape)");
+        Assert.Equal(before + 1, Handlers());
         Assert.True(TestScene.WaitUntil(() => (long)env.DoString("return tracked")[0] > 0, 60));
 
         // "-" with the same function removes the handler again.
-        long count = (long)env.DoString("fm:onNewPatternTracked('-', onTracked) fm.tracker:Stop() return tracked")[0];
-        FrameManager.Ins.tracker.Start(FrameManager.Ins.GetShape(0).shape);
-        Player.Step(10);
-        Assert.Equal(count, (long)env.DoString("return tracked")[0]);
+        env.DoString("fm:onNewPatternTracked('-', onTracked)");
+        Assert.Equal(before, Handlers());
     }
 
     [Fact]

@@ -60,6 +60,8 @@ public class SettingsViewTests : IDisposable
         p.AutoLayeringChanged(false);
         p.TiltingChanged(false);
         p.ScanDirectionChanged(2);
+        S.SavedPattern3D[4].name = "Jump";
+        S.SavedPattern3D[4].p3D.scale = new Vector3(2, 0, 1);
         Player.Step();
 
         Assert.Equal(4, QualitySettings.GetQualityLevel());
@@ -76,6 +78,8 @@ public class SettingsViewTests : IDisposable
 
         Assert.Equal((30, 2f, 0.5f, false, 5, false, false, 2),
             (S.FrameRate, S.GameSpeed, S.Volume, S.SamePalette, S.SpriteTolerance, S.Layer.Auto, S.Tilting, S.ScanDirection));
+        Assert.Equal(("Jump", new Vector3(2, 0, 1)), (S.SavedPattern3D[4].name, S.SavedPattern3D[4].p3D.scale));
+        Assert.Equal(5, S.SaveAnimPattern3D.Count);
         // Applied again at start, and shown in the new panel.
         Assert.Equal(4, QualitySettings.GetQualityLevel());
         Assert.Equal(0, QualitySettings.vSyncCount);
@@ -206,7 +210,6 @@ public class SettingsViewTests : IDisposable
         Input.SetKey(KeyCode.RightArrow, true);
         Player.Step(30);
         Input.SetKey(KeyCode.RightArrow, false);
-        Console.WriteLine($"DBG {x} {Cam.Target.x} {Cam.FpvShape?.Center} {FrameManager.Ins.OnlineFrame.shapes.First(s => !s.bg).Center} {Cam.IsFPV}");
         Assert.True(Cam.Target.x > x + 10);
         Assert.Same(Cam.FpvShape, FrameManager.Ins.OnlineFrame.shapes.First(s => !s.bg));
 

@@ -27,9 +27,11 @@ public static class TestScene
     internal static void Init()
     {
         Home = Path.Combine(Path.GetTempPath(), "nes3d-tests-" + Environment.ProcessId, "home");
-        if (Directory.Exists(Path.GetDirectoryName(Home)))
-            Directory.Delete(Path.GetDirectoryName(Home), true);
+        var app = Path.GetDirectoryName(Home);
+        if (Directory.Exists(app))
+            Directory.Delete(app, true);
         Directory.CreateDirectory(Home);
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(app, true); } catch (IOException) { } };
         Application.dataPath = Home;
         Application.persistentDataPath = Home;
         Application.logMessageReceived += (condition, stackTrace, type) => Logs.Add(condition);

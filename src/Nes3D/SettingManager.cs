@@ -87,11 +87,9 @@ namespace Nes3D
             }
         }
 
-        // A file from an older build may lack parts: fill them from the defaults.
+        // A file from an older build may lack layers or presets: fill them from the defaults.
         private void Complete()
         {
-            if (light == null) light = new LightConfig();
-            if (layer == null) layer = new LayerConfig();
             layer.Complete();
             savedPattern3D = Complete(savedPattern3D, "Preset");
             saveAnimPattern3D = Complete(saveAnimPattern3D, "Anim");
@@ -100,7 +98,6 @@ namespace Nes3D
         private static List<RecordedPattern3D> Complete(List<RecordedPattern3D> list, string name)
         {
             list = list ?? new List<RecordedPattern3D>();
-            list.RemoveAll(r => r == null);
             var defaults = Presets(name);
             for (int i = list.Count; i < defaults.Count; ++i)
                 list.Add(defaults[i]);
@@ -124,95 +121,86 @@ namespace Nes3D
                 handler(this, new PropertyChangedEventArgs(name));
         }
 
+        // Raises only on a change.
+        private void Set<T>(ref T field, T value, string name)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value))
+                return;
+            field = value;
+            Raise(name);
+        }
+
         public float GameSpeed
         {
             get { return gameSpeed; }
-            set { if (gameSpeed != value) { gameSpeed = value; Raise("GameSpeed"); } }
+            set { Set(ref gameSpeed, value, "GameSpeed"); }
         }
 
         public float Volume
         {
             get { return volume; }
-            set { if (volume != value) { volume = value; Raise("Volume"); } }
+            set { Set(ref volume, value, "Volume"); }
         }
 
         /// <summary>Index into XRSettings.supportedDevices ("None", "Oculus", "OpenVR").</summary>
         public int VrMode
         {
             get { return vrMode; }
-            set { if (vrMode != value) { vrMode = value; Raise("VrMode"); } }
+            set { Set(ref vrMode, value, "VrMode"); }
         }
 
         public bool MapEnable
         {
             get { return mapEnable; }
-            set { if (mapEnable != value) { mapEnable = value; Raise("MapEnable"); } }
+            set { Set(ref mapEnable, value, "MapEnable"); }
         }
 
         public int GraphicQuality
         {
             get { return graphicQuality; }
-            set
-            {
-                if (graphicQuality == value) return;
-                graphicQuality = value;
-                QualitySettings.SetQualityLevel(value);
-                Raise("GraphicQuality");
-            }
+            set { QualitySettings.SetQualityLevel(value); Set(ref graphicQuality, value, "GraphicQuality"); }
         }
 
         public int VSync
         {
             get { return vSync; }
-            set
-            {
-                if (vSync == value) return;
-                vSync = value;
-                QualitySettings.vSyncCount = value;
-                Raise("VSync");
-            }
+            set { QualitySettings.vSyncCount = value; Set(ref vSync, value, "VSync"); }
         }
 
         public int FrameRate
         {
             get { return frameRate; }
-            set
-            {
-                if (frameRate == value) return;
-                frameRate = value;
-                Application.targetFrameRate = value;
-                Raise("FrameRate");
-            }
+            set { Application.targetFrameRate = value; Set(ref frameRate, value, "FrameRate"); }
         }
 
         public bool Tilting
         {
             get { return tilting; }
-            set { if (tilting != value) { tilting = value; Raise("TiltingId"); } }
+            set { Set(ref tilting, value, "TiltingId"); }
         }
 
         public bool SamePalette
         {
             get { return samePalette; }
-            set { if (samePalette != value) { samePalette = value; Raise("SamePaletteId"); } }
+            set { Set(ref samePalette, value, "SamePaletteId"); }
         }
 
         public int SpriteTolerance
         {
             get { return spriteTolerance; }
-            set { if (spriteTolerance != value) { spriteTolerance = value; Raise("SpriteToleranceId"); } }
+            set { Set(ref spriteTolerance, value, "SpriteToleranceId"); }
         }
 
         public int ScanDirection
         {
             get { return scanDirection; }
-            set { if (scanDirection != value) { scanDirection = value; Raise("ScanDirectionId"); } }
+            set { Set(ref scanDirection, value, "ScanDirectionId"); }
         }
 
         public SelectionMode SelectionMode
         {
             get { return selectionMode; }
-            set { if (selectionMode != value) { selectionMode = value; Raise("SelectionModeId"); } }
+            set { Set(ref selectionMode, value, "SelectionModeId"); }
         }
 
         public LightConfig Light
@@ -250,19 +238,19 @@ namespace Nes3D
             public Vector3 Direction
             {
                 get { return direction; }
-                set { if (!direction.Equals(value)) { direction = value; Ins.Raise("Light.Direction"); } }
+                set { Ins.Set(ref direction, value, "Light.Direction"); }
             }
 
             public Color Color
             {
                 get { return color; }
-                set { if (!color.Equals(value)) { color = value; Ins.Raise("Light.Color"); } }
+                set { Ins.Set(ref color, value, "Light.Color"); }
             }
 
             public float Intensity
             {
                 get { return intensity; }
-                set { if (intensity != value) { intensity = value; Ins.Raise("Light.Intensity"); } }
+                set { Ins.Set(ref intensity, value, "Light.Intensity"); }
             }
         }
 
@@ -296,7 +284,7 @@ namespace Nes3D
             public bool Auto
             {
                 get { return auto; }
-                set { if (auto != value) { auto = value; Ins.Raise("Layer.Auto"); } }
+                set { Ins.Set(ref auto, value, "Layer.Auto"); }
             }
 
             public ZLayer DefLayer

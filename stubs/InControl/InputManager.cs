@@ -10,10 +10,11 @@ namespace InControl
 {
     public class InputDevice
     {
+        // Before Null, which needs it: static fields start in the order written.
+        static readonly int controlCount = Enum.GetValues(typeof(InputControlType)).Length;
+
         /// <summary>No device: reads nothing and ignores SetControl.</summary>
         public static readonly InputDevice Null = new InputDevice("None");
-
-        static readonly int controlCount = Enum.GetValues(typeof(InputControlType)).Length;
 
         readonly float[] values = new float[controlCount];
 

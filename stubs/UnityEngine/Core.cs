@@ -35,7 +35,6 @@ namespace UnityEngine
             else if (obj is Component c && !(c is Transform)) c.gameObject.RemoveComponent(c);
             else obj.destroyed = true;
         }
-        public static void DestroyImmediate(Object obj) { Destroy(obj); }
 
         /// <summary>The first component of type T on an active object, in creation order.</summary>
         public static T FindObjectOfType<T>() where T : Object
@@ -67,7 +66,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public Transform transform { get { return (Transform)components[0]; } }
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy { get { return activeCached && !destroyed; } }
         public bool CompareTag(string t) { return tag == t; }
@@ -79,29 +77,31 @@ namespace UnityEngine
             RefreshActive();
         }
 
+        /// <summary>Applies a change of activeInHierarchy to the whole subtree first, then sends
+        /// Awake/OnEnable or OnDisable, parents before children (so Awake sees active children).</summary>
         internal void RefreshActive()
         {
+            if (destroyed) return;
             var p = transform.parent;
-            if (!destroyed) UpdateActive(p is null || p.gameObject.activeCached);
+            var changed = new List<GameObject>();
+            Collect(p is null || p.gameObject.activeCached, changed);
+            foreach (var g in changed)
+                foreach (var c in g.components.ToArray())
+                    if (c is Behaviour b && !b.destroyed) { if (g.activeInHierarchy) b.Activate(); else b.Deactivate(); }
         }
 
-        void UpdateActive(bool parentActive)
+        void Collect(bool parentActive, List<GameObject> changed)
         {
             bool now = activeSelfValue && parentActive;
             if (now == activeCached) return;
-            if (now) activeCached = true;
-            foreach (var c in components.ToArray())
-                if (c is Behaviour b) { if (now) b.Activate(); else b.Deactivate(); }
-            foreach (var child in transform.children.ToArray()) child.gameObject.UpdateActive(now);
             activeCached = now;
+            changed.Add(this);
+            foreach (var child in transform.children) child.gameObject.Collect(now, changed);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (t != null && GetComponent(t) is null) AddComponent(t);
             var c = Component.Create(type, this);
             if (c is Transform nt)
             {
@@ -152,15 +152,6 @@ namespace UnityEngine
             foreach (var c in components) if (c is T t) l.Add(t);
             foreach (var child in transform.children) child.gameObject.Collect(l, includeInactive);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; !(t is null); t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
 
         public static GameObject Find(string name)
         {
@@ -186,20 +177,17 @@ namespace UnityEngine
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
-        public bool CompareTag(string t) { return owner.tag == t; }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
     {
         bool enabledValue = true;
-        internal bool awoken, started;
+        internal bool awoken, started, enableSent;
 
         public bool enabled
         {
@@ -208,14 +196,15 @@ namespace UnityEngine
             {
                 if (enabledValue == value) return;
                 enabledValue = value;
-                if (!awoken || !gameObject.activeInHierarchy) return;
-                OnEnabledChanged(value);
+                if (!value) Deactivate();
+                else if (awoken && gameObject.activeInHierarchy) Activate();
             }
         }
         public bool isActiveAndEnabled { get { return enabledValue && !destroyed && gameObject.activeInHierarchy; } }
 
-        internal virtual void OnEnabledChanged(bool value) { }
+        /// <summary>Awake once, then OnEnable if enabled and not sent yet.</summary>
         internal virtual void Activate() { awoken = true; }
+        /// <summary>OnDisable if OnEnable was sent; OnDestroy when destroying.</summary>
         internal virtual void Deactivate(bool destroying = false) { }
     }
 
@@ -258,26 +247,27 @@ namespace UnityEngine
                 awoken = true;
                 all.Add(this);
                 Send("Awake");
-                if (destroyed || !gameObject.activeInHierarchy) return;
             }
-            if (enabled) Send("OnEnable");
+            if (enabled && !enableSent && !destroyed && gameObject.activeInHierarchy)
+            {
+                enableSent = true;
+                Send("OnEnable");
+            }
         }
 
         internal override void Deactivate(bool destroying = false)
         {
-            if (!awoken) return;
-            if (enabled && gameObject.activeInHierarchy) Send("OnDisable");
-            if (destroying) { Send("OnDestroy"); all.Remove(this); }
-            Coroutine.StopAll(this);
+            if (enableSent)
+            {
+                enableSent = false;
+                Send("OnDisable");
+            }
+            if (!gameObject.activeInHierarchy || destroying) Coroutine.StopAll(this);
+            if (destroying && awoken) { Send("OnDestroy"); all.Remove(this); }
         }
 
-        internal override void OnEnabledChanged(bool value) { Send(value ? "OnEnable" : "OnDisable"); }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine); }
-        public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-        public void StopCoroutine(IEnumerator routine) { Coroutine.StopRoutine(this, routine); }
         public void StopAllCoroutines() { Coroutine.StopAll(this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -287,8 +277,6 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     /// <summary>A running coroutine: yield null (next frame), WaitForSeconds (by Time.time), a nested
     /// IEnumerator (run inside) or another Coroutine (waited for).</summary>
@@ -322,11 +310,6 @@ namespace UnityEngine
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (var c in running.ToArray()) if (c.owner == (object)owner) c.Stop();
-        }
-
-        internal static void StopRoutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var c in running.ToArray()) if (c.owner == (object)owner && c.stack.Contains(routine)) c.Stop();
         }
 
         internal static void StepAll()
@@ -383,7 +366,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return lp; } set { lp = value; } }
         public Quaternion localRotation { get { return lr; } set { lr = value; } }
         public Vector3 localScale { get { return ls; } set { ls = value; } }
-        public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -397,12 +379,9 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentTransform is null ? ls : Vector3.Scale(parentTransform.lossyScale, ls); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-        public Transform root { get { return parentTransform is null ? this : parentTransform.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
@@ -439,10 +418,7 @@ namespace UnityEngine
             if (!(parentTransform is null)) p = parentTransform.InverseTransformPoint(p);
             return Divide(Quaternion.Inverse(lr) * (p - lp), ls);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -450,14 +426,12 @@ namespace UnityEngine
             if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
         }
 
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) lr = lr * q;
             else rotation = q * rotation;
         }
-        public void Translate(Vector3 translation) { position += rotation * translation; }
     }
 
     public sealed class RectTransform : Transform
@@ -465,9 +439,8 @@ namespace UnityEngine
         public enum Axis { Horizontal, Vertical }
 
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get; set; }
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
+        /// <summary>Centred on the pivot (anchors together, pivot in the middle).</summary>
+        public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
@@ -534,17 +507,4 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
-    }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 }

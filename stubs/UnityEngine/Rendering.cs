@@ -10,10 +10,7 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         /// <summary>The first enabled camera tagged MainCamera, else the first enabled camera.</summary>
         public static Camera main
@@ -140,10 +137,6 @@ namespace UnityEngine
             hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
             return hits.Length > 0;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance);
-        }
     }
 
     public class Renderer : Component
@@ -202,18 +195,10 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
         public float GetFloat(int nameID) { return Get<float>(nameID); }
         public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
-        public void SetInt(int nameID, int value) { SetFloat(nameID, value); }
-        public void SetInt(string name, int value) { SetFloat(name, value); }
-        public int GetInt(int nameID) { return (int)GetFloat(nameID); }
         public void SetColor(int nameID, Color value) { values[nameID] = value; }
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public Color GetColor(int nameID) { return Get<Color>(nameID); }
         public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
-        public void SetTexture(int nameID, Texture value) { values[nameID] = value; }
-        public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
-        public Texture GetTexture(int nameID) { return Get<Texture>(nameID); }
-        public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
-        public bool isEmpty { get { return values.Count == 0; } }
         public void Clear() { values.Clear(); }
         internal void CopyFrom(MaterialPropertyBlock other)
         {
@@ -236,7 +221,6 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public void SetFloat(int nameID, float value) { sheet.SetFloat(nameID, value); }
         public void SetFloat(string name, float value) { sheet.SetFloat(name, value); }
@@ -246,22 +230,16 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { sheet.SetColor(name, value); }
         public Color GetColor(int nameID) { return sheet.GetColor(nameID); }
         public Color GetColor(string name) { return sheet.GetColor(name); }
-        public void SetTexture(int nameID, Texture value) { sheet.SetTexture(nameID, value); }
-        public void SetTexture(string name, Texture value) { sheet.SetTexture(name, value); }
-        public Texture GetTexture(int nameID) { return sheet.GetTexture(nameID); }
-        public Texture GetTexture(string name) { return sheet.GetTexture(name); }
     }
 
     public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     /// <summary>Keeps its pixels, row by row from the bottom.</summary>
@@ -296,8 +274,6 @@ namespace UnityEngine
             if (colors.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height");
             pixels = (Color32[])colors.Clone();
         }
-        public Color[] GetPixels() { return Array.ConvertAll(pixels, c => (Color)c); }
-        public void SetPixels(Color[] colors) { SetPixels32(Array.ConvertAll(colors, c => (Color32)c)); }
         public void Apply() { }
     }
 

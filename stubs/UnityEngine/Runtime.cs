@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -15,9 +14,7 @@ namespace UnityEngine
         static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float deltaTime { get; private set; } = 1f / 60;
         public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float time { get; private set; }
-        public static float unscaledTime { get { return time; } }
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 
@@ -49,8 +46,6 @@ namespace UnityEngine
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
-    public enum RuntimePlatform { LinuxPlayer = 13 }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -78,8 +73,6 @@ namespace UnityEngine
             set { persistent = value; }
         }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
         /// <summary>Host: true once a quit was requested and no OnApplicationQuit cancelled it.</summary>
         public static bool HasQuit { get; private set; }
@@ -124,16 +117,17 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Kept in &lt;persistentDataPath&gt;/PlayerPrefs.txt, reloaded when that folder changes;
-    /// written by Save() and when the application quits.</summary>
+    /// <summary>Kept in &lt;persistentDataPath&gt;/PlayerPrefs.txt (a line "key\tvalue" each, with \\, \t
+    /// and \n escaped), reloaded when that folder changes; written by Save() and when the
+    /// application quits.</summary>
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static readonly Dictionary<string, string> values = new Dictionary<string, string>();
         static string loadedFrom;
 
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
-        static Dictionary<string, object> Values
+        static Dictionary<string, string> Values
         {
             get
             {
@@ -146,10 +140,7 @@ namespace UnityEngine
                         foreach (var line in File.ReadAllLines(path))
                         {
                             var parts = line.Split('\t');
-                            if (parts.Length != 3) continue;
-                            var v = Unescape(parts[2]);
-                            values[Unescape(parts[0])] = parts[1] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                                : parts[1] == "f" ? (object)float.Parse(v, CultureInfo.InvariantCulture) : v;
+                            if (parts.Length == 2) values[Unescape(parts[0])] = Unescape(parts[1]);
                         }
                 }
                 return values;
@@ -174,23 +165,13 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
-        public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
-        public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
-        public static void SetString(string key, string value) { Values[key] = value; }
-        public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
+        public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) ? v : defaultValue; }
+        public static void SetString(string key, string value) { Values[key] = value ?? ""; }
 
         public static void Save()
         {
             var sb = new StringBuilder();
-            foreach (var kv in Values)
-            {
-                string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                sb.Append(Escape(kv.Key)).Append('\t').Append(type).Append('\t')
-                  .Append(Escape(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))).Append('\n');
-            }
+            foreach (var kv in Values) sb.Append(Escape(kv.Key)).Append('\t').Append(Escape(kv.Value)).Append('\n');
             File.WriteAllText(FilePath, sb.ToString());
         }
     }
@@ -231,7 +212,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static float GetAxis(string axisName) { lock (axes) return axes.TryGetValue(axisName, out var v) ? v : 0; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
         internal static void EndFrame()
         {

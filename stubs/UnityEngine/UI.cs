@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
         public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
 
@@ -23,7 +22,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
     }
 }
@@ -35,8 +33,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
     public class MaskableGraphic : Graphic { }
@@ -44,7 +40,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : MaskableGraphic
@@ -59,37 +54,21 @@ namespace UnityEngine.UI
         public Color normalColor { get; set; }
         public Color highlightedColor { get; set; }
         public Color pressedColor { get; set; }
-        public Color selectedColor { get; set; }
-        public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
-
-        public static ColorBlock defaultColorBlock
-        {
-            get
-            {
-                return new ColorBlock
-                {
-                    normalColor = Color.white, highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f),
-                    pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f),
-                    selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f),
-                    disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
-                    colorMultiplier = 1, fadeDuration = 0.1f,
-                };
-            }
-        }
     }
 
     public class Selectable : UIBehaviour
     {
-        Graphic target;
+        Image target;
 
         public bool interactable { get; set; } = true;
-        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+        public ColorBlock colors { get; set; } = new ColorBlock
+        {
+            normalColor = Color.white,
+            highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f),
+            pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f),
+        };
         /// <summary>The control's graphic: the Image on its object unless set.</summary>
-        public Graphic targetGraphic { get { return target ?? (target = GetComponent<Image>()); } set { target = value; } }
-        public Image image { get { return targetGraphic as Image; } set { target = value; } }
-        public bool IsInteractable() { return interactable; }
+        public Image image { get { return target ?? (target = GetComponent<Image>()); } set { target = value; } }
         public virtual void Select() { EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
@@ -127,17 +106,15 @@ namespace UnityEngine.UI
         float current, min, max = 1;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public bool wholeNumbers { get; set; }
         public float minValue { get { return min; } set { min = value; Set(current, false); } }
         public float maxValue { get { return max; } set { max = value; Set(current, false); } }
-        /// <summary>Clamped to [minValue, maxValue] (rounded with wholeNumbers); a change raises onValueChanged.</summary>
+        /// <summary>Clamped to [minValue, maxValue]; a change raises onValueChanged.</summary>
         public float value { get { return current; } set { Set(value, true); } }
         public void SetValueWithoutNotify(float input) { Set(input, false); }
 
         void Set(float input, bool notify)
         {
             float v = Mathf.Clamp(input, min, max);
-            if (wholeNumbers) v = Mathf.Round(v);
             if (v == current) return;
             current = v;
             if (notify) onValueChanged.Invoke(v);
@@ -152,7 +129,6 @@ namespace UnityEngine.UI
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
             public string text { get; set; }
-            public Sprite image { get; set; }
         }
         int current;
 
@@ -161,10 +137,7 @@ namespace UnityEngine.UI
         /// <summary>Clamped to the options; with no options the value stays as it is, as in the engine.</summary>
         public int value { get { return current; } set { Set(value, true); } }
         public void SetValueWithoutNotify(int input) { Set(input, false); }
-        public void RefreshShownValue() { }
-        public void ClearOptions() { options.Clear(); current = 0; }
         public void AddOptions(List<string> texts) { foreach (var t in texts) options.Add(new OptionData(t)); }
-        public void AddOptions(List<OptionData> list) { options.AddRange(list); }
 
         void Set(int input, bool notify)
         {

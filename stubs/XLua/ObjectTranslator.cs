@@ -191,7 +191,7 @@ return H
             catch (Exception e)
             {
                 n = 0;
-                XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + e);
+                XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + (e is TargetInvocationException ? e.InnerException : e));
             }
             var s = S(L);
             string error = XLua.LuaDLL.Lua.TakeError();

@@ -39,7 +39,7 @@ namespace Nes3D.Engine3D
             // Patterns are looked for row by row from the top: a pattern's anchor, its top-left
             // tile, then comes before any other of its tiles, so it is tried before a smaller
             // pattern inside it.
-            order.Sort((a, b) => ScanKey(a, set.ScanDirection).CompareTo(ScanKey(b, set.ScanDirection)));
+            order.Sort((a, b) => ScanKey(a, 0).CompareTo(ScanKey(b, 0)));
 
             lock (Engine3D.locker)
             {

@@ -537,11 +537,11 @@ namespace Nes3D.UI
             trackButton.gameObject.SetActive(tracker.Running || FrameManager.Ins.SelectedShape3Ds.Count == 1);
             if (tracker.Running)
             {
-                trackButton.GetComponentInChildren<Text>().text = "Stop";
+                trackButton.GetComponentInChildren<Text>(true).text = "Stop";
             }
             else
             {
-                trackButton.GetComponentInChildren<Text>().text = "Track";
+                trackButton.GetComponentInChildren<Text>(true).text = "Track";
             }
             mode.value = (int)FrameManager.Ins.Mode;
             mode.gameObject.SetActive(!tracker.Running);
