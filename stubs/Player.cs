@@ -59,9 +59,13 @@ namespace UnityEngine
                     lua = arg.Substring(6);
             }
             Load();
+            int frame = 1;
+            // A ROM given with --r is taken by the engine thread: the file runs once the game shows.
+            for (; lua != null && frame < 120 && !(Engine.Ins.IsRunning && Nes3D.Engine3D.FrameManager.Ins.shapeCount > 0); ++frame)
+                Step();
             using var env = lua == null ? null : new XLua.LuaEnv();
             env?.DoString(File.ReadAllText(lua));
-            for (int i = 1; i < frames && !Application.HasQuit; ++i)
+            for (; frame < frames && !Application.HasQuit; ++frame)
                 Step();
             return Close() ? 0 : 1;
         }

@@ -49,7 +49,7 @@ public class SettingsViewTests : IDisposable
     {
         var p = Panel;
         p.GraphicQualityChanged(4);
-        p.VSyncChanged(0);
+        p.VSyncChanged(2);
         p.FrameRateChanged("30");
         p.FrameRateChanged("fast");
         p.SpeedSliderChanged(2);
@@ -65,7 +65,7 @@ public class SettingsViewTests : IDisposable
         Player.Step();
 
         Assert.Equal(4, QualitySettings.GetQualityLevel());
-        Assert.Equal(0, QualitySettings.vSyncCount);
+        Assert.Equal(2, QualitySettings.vSyncCount);
         Assert.Equal(30, Application.targetFrameRate);
         Assert.Equal(2, Engine.Ins.Speed);
         Assert.False(UnityEngine.Object.FindObjectOfType<RotEffect>().enabled);
@@ -82,12 +82,12 @@ public class SettingsViewTests : IDisposable
         Assert.Equal(5, S.SaveAnimPattern3D.Count);
         // Applied again at start, and shown in the new panel.
         Assert.Equal(4, QualitySettings.GetQualityLevel());
-        Assert.Equal(0, QualitySettings.vSyncCount);
+        Assert.Equal(2, QualitySettings.vSyncCount);
         Assert.Equal(30, Application.targetFrameRate);
         Assert.Equal(2, Engine.Ins.Speed);
         Assert.False(UnityEngine.Object.FindObjectOfType<RotEffect>().enabled);
         p = Panel;
-        Assert.Equal((4, 0, 2f, 0.5f, false, "5", false, false, 2),
+        Assert.Equal((4, 2, 2f, 0.5f, false, "5", false, false, 2),
             (p.quality.value, p.vSync.value, p.gameSpeed.value, p.volume.value, p.samePalette.isOn,
              p.tolerance.text, p.autoLayering.isOn, p.tilting.isOn, p.scanDirection.value));
     }

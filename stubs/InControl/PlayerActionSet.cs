@@ -147,8 +147,6 @@ namespace InControl
             get { return new List<BindingSource>(bindings).AsReadOnly(); }
         }
 
-        public bool IsListeningForBinding { get { return Owner.listenWithAction == this; } }
-
         internal bool HasBinding(BindingSource binding)
         {
             return bindings.Contains(binding);

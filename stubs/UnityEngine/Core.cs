@@ -463,8 +463,10 @@ namespace UnityEngine
         public static void RunFrame()
         {
             var list = MonoBehaviour.all.ToArray();
-            foreach (var b in list)
-                if (!b.started && !b.destroyed && b.isActiveAndEnabled) { b.started = true; b.Send("Start"); }
+            var starting = Array.FindAll(list, b => !b.started && b.isActiveAndEnabled);
+            Array.Sort(starting, (x, y) => x.serial.CompareTo(y.serial));
+            foreach (var b in starting)
+                if (!b.started && b.isActiveAndEnabled) { b.started = true; b.Send("Start"); }
             foreach (var b in list) if (Runs(b)) b.Send("Update");
             Coroutine.StepAll();
             foreach (var b in list) if (Runs(b)) b.Send("LateUpdate");

@@ -100,7 +100,9 @@ namespace UnityEngine
         {
             lock (typeof(Application))
             {
-                (type == LogType.Log ? Console.Out : Console.Error).WriteLine(condition);
+                var w = type == LogType.Log ? Console.Out : Console.Error;
+                w.WriteLine(condition);
+                if (type == LogType.Exception) w.WriteLine(stackTrace);
                 logMessageReceived?.Invoke(condition, stackTrace, type);
             }
         }

@@ -12,9 +12,9 @@ namespace Nes3D.UI
     /// Ties panel controls to one Pattern3D member found by name. defSync pairs one control with
     /// the member; inputFieldAndVector pairs InputField[3] with a Vector3; inputFieldAndMatrix pairs
     /// InputField[3][n] with a Vector3[n], field [axis][i] holding v[i][axis].
-    /// Each control is a cell. A cell whose value differs across the selection is mixed: a clone
-    /// of the mask is shown over its control, and a masked Sync does not write it to a pattern
-    /// until the user edits the control.
+    /// Each control is a cell. A cell whose value differs across the selection is mixed: an object
+    /// named like the mask is shown over its control, and a masked Sync does not write it to a
+    /// pattern until the user edits the control.
     /// </summary>
     public class Binding
     {
