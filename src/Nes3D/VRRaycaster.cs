@@ -9,6 +9,8 @@ namespace Nes3D
     {
         public static VRRaycaster Ins { get; private set; }
 
+        public UI.EditorController editor;
+
         void Awake()
         {
             Ins = this;
@@ -30,6 +32,8 @@ namespace Nes3D
                 if (to != null)
                 {
                     FrameManager.Ins.InteractWithTile(to);
+                    // The panel shows the values of the new selection.
+                    editor.SyncToUI();
                     return;
                 }
             }

@@ -43,7 +43,7 @@ namespace Nes3D.Engine3D
                 Misc.RunInMainThread(fm.Reset);
             };
             e.onEnd += () => Misc.RunInMainThread(fm.tracker.Stop);
-            e.onResume += () => { };
+            e.onResume += () => { }; // nothing to do, but the engine needs a subscriber
         }
 
         static string Path3DN
@@ -96,7 +96,7 @@ namespace Nes3D.Engine3D
         }
 
         /// <summary>Engine thread, when a ROM starts: its 3DN file's patterns, or none.</summary>
-        public static void Load3DN()
+        static void Load3DN()
         {
             string path = Path3DN;
             lock (locker)
