@@ -19,7 +19,7 @@ public class EditorTests : IDisposable
 
     void Open(string rom)
     {
-        Player.Load();
+        TestScene.Load();
         Emulator.Ins.Open(TestScene.Rom(rom));
         Assert.True(TestScene.WaitUntil(() => Engine.Ins.IsRunning && FM.frameCounter > 2 && FM.shapeCount == 3));
         Emulator.Ins.Pause();

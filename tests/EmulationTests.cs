@@ -19,7 +19,7 @@ public class EmulationTests : IDisposable
 
     public EmulationTests()
     {
-        Player.Load();
+        TestScene.Load();
     }
 
     public void Dispose()

@@ -28,7 +28,7 @@ public class Engine3DTests : IDisposable
 
     static void Start(string rom)
     {
-        Player.Load();
+        TestScene.Load();
         Emulator.Ins.Open(TestScene.Rom(rom));
         Assert.True(TestScene.WaitUntil(() => Engine.Ins.IsRunning && FM.frameCounter > 2 && FM.shapeCount == 3));
         Emulator.Ins.Pause();

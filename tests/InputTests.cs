@@ -17,7 +17,7 @@ public class InputTests : IDisposable
 
     public InputTests()
     {
-        Player.Load();
+        TestScene.Load();
     }
 
     public void Dispose()

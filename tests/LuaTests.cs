@@ -18,7 +18,7 @@ public class LuaTests : IDisposable
 
     public LuaTests()
     {
-        Player.Load();
+        TestScene.Load();
     }
 
     public void Dispose()

@@ -23,7 +23,7 @@ public class SettingsViewTests : IDisposable
 
     public SettingsViewTests()
     {
-        Player.Load();
+        TestScene.Load();
     }
 
     public void Dispose()

@@ -48,7 +48,7 @@ public class StartTests
         // The same start in this process, where the frames can be seen: the first CHR tile's low
         // plane reaches FrameManager's online frame and Video3D's scene objects.
         long low = BitConverter.ToInt64(File.ReadAllBytes(rom), 16 + 16384);
-        Player.Load();
+        TestScene.Load();
         try
         {
             Emulator.Ins.Open(rom);

@@ -9,7 +9,7 @@ using UnityEngine;
 
 /// <summary>
 /// Helpers every test shares: a private home folder for the program's files, captured log lines,
-/// hand-made ROM files and frame stepping. Load a scene with Player.Load() and close it with
+/// hand-made ROM files and frame stepping. Load a scene with TestScene.Load() and close it with
 /// Player.Close() in a finally.
 /// </summary>
 public static class TestScene
@@ -60,6 +60,15 @@ public static class TestScene
         else
             File.WriteAllBytes(path, rom);
         return path;
+    }
+
+    /// <summary>
+    /// Loads the scene as a first start does: no settings saved by earlier tests.
+    /// </summary>
+    public static void Load()
+    {
+        File.Delete(Path.Combine(Home, "settings.dat"));
+        Player.Load();
     }
 
     /// <summary>Steps frames until cond holds, at most maxFrames; returns whether it held.</summary>

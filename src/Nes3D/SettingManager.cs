@@ -43,67 +43,33 @@ namespace Nes3D
         [ProtoMember(16, OverwriteList = true)] private List<RecordedPattern3D> saveAnimPattern3D = Presets("Anim");
 
         /// <summary>
-        /// Replaces Ins with the saved settings, or with the defaults when there is no readable
-        /// file, and applies quality, vsync and frame rate. Listeners subscribe after it
-        /// (Emulator.Awake runs first).
+        /// Replaces Ins with the saved settings, or with the defaults when there is no file, and
+        /// applies quality, vsync and frame rate. Listeners subscribe after it (Emulator.Awake runs
+        /// first).
         /// </summary>
         public void Load()
         {
-            SettingManager loaded = null;
             if (File.Exists(FilePath))
             {
-                try
-                {
-                    using (var f = File.OpenRead(FilePath))
-                        loaded = Serializer.Deserialize<SettingManager>(f);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogWarning("Settings: " + FilePath + " unreadable, defaults used: " + e.Message);
-                }
+                using (var f = File.OpenRead(FilePath))
+                    Ins = Serializer.Deserialize<SettingManager>(f);
             }
-            Ins = loaded ?? new SettingManager();
-            Ins.Complete();
+            else
+                Ins = new SettingManager();
             QualitySettings.SetQualityLevel(Ins.graphicQuality);
             QualitySettings.vSyncCount = Ins.vSync;
             Application.targetFrameRate = Ins.frameRate;
         }
 
         /// <summary>
-        /// Called on the engine thread at quit; a failure is logged, so the thread still quits.
+        /// Called on the engine thread at quit.
         /// </summary>
         public void Save()
         {
-            try
-            {
-                var mem = new MemoryStream();
-                Serializer.Serialize(mem, this);
-                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-                File.WriteAllBytes(FilePath, mem.ToArray());
-            }
-            catch (Exception e)
-            {
-                Debug.LogError("Settings not saved: " + e);
-            }
-        }
-
-        // A file from an older build may lack layers or presets: fill them from the defaults.
-        private void Complete()
-        {
-            layer.Complete();
-            savedPattern3D = Complete(savedPattern3D, "Preset");
-            saveAnimPattern3D = Complete(saveAnimPattern3D, "Anim");
-        }
-
-        private static List<RecordedPattern3D> Complete(List<RecordedPattern3D> list, string name)
-        {
-            list = list ?? new List<RecordedPattern3D>();
-            var defaults = Presets(name);
-            for (int i = list.Count; i < defaults.Count; ++i)
-                list.Add(defaults[i]);
-            foreach (var r in list)
-                if (r.p3D == null) r.p3D = new Pattern3D();
-            return list;
+            var mem = new MemoryStream();
+            Serializer.Serialize(mem, this);
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllBytes(FilePath, mem.ToArray());
         }
 
         private static List<RecordedPattern3D> Presets(string name)
@@ -267,18 +233,9 @@ namespace Nes3D
 
             public LayerConfig()
             {
-                Complete();
-            }
-
-            internal void Complete()
-            {
-                int n = Enum.GetValues(typeof(ZLayer)).Length;
-                if (layers != null && layers.Length >= n)
-                    return;
-                var all = new LayerP[n];
-                for (int i = 0; i < n; ++i)
-                    all[i] = layers != null && i < layers.Length ? layers[i] : new LayerP { Offset = i * 16 };
-                layers = all;
+                layers = new LayerP[Enum.GetValues(typeof(ZLayer)).Length];
+                for (int i = 0; i < layers.Length; ++i)
+                    layers[i] = new LayerP { Offset = i * 16 };
             }
 
             public bool Auto
