@@ -19,12 +19,7 @@ public class EditorTests : IDisposable
 
     void Open(string rom)
     {
-        TestScene.Load();
-        Emulator.Ins.Open(TestScene.Rom(rom));
-        Assert.True(TestScene.WaitUntil(() => Engine.Ins.IsRunning && FM.frameCounter > 2 && FM.shapeCount == 3));
-        Emulator.Ins.Pause();
-        Assert.True(TestScene.WaitUntil(() => Engine.Ins.IsPaused));
-        Player.Step(2);
+        TestScene.Paused(rom);
         ed = UnityEngine.Object.FindObjectOfType<EditorController>();
     }
 

@@ -26,16 +26,6 @@ public class Engine3DTests : IDisposable
 
     // ---- scene helpers ----
 
-    static void Start(string rom)
-    {
-        TestScene.Load();
-        Emulator.Ins.Open(TestScene.Rom(rom));
-        Assert.True(TestScene.WaitUntil(() => Engine.Ins.IsRunning && FM.frameCounter > 2 && FM.shapeCount == 3));
-        Emulator.Ins.Pause();
-        Assert.True(TestScene.WaitUntil(() => Engine.Ins.IsPaused));
-        Player.Step(2);
-    }
-
     static List<TileObject> Shown()
     {
         var list = new List<TileObject>();
@@ -98,7 +88,7 @@ public class Engine3DTests : IDisposable
     {
         try
         {
-            Start("shapes.nes");
+            TestScene.Paused("shapes.nes");
             var f = FM.OnlineFrame;
             // Rows 0 and 16 and the sprite on row 14, in scan order.
             Assert.Equal(new[] { 8, 1, 8 }, f.shapes.Select(s => s.tiles.Count));
@@ -124,7 +114,7 @@ public class Engine3DTests : IDisposable
     {
         try
         {
-            Start("click.nes");
+            TestScene.Paused("click.nes");
             var to = Sprite();
             Click(to);
             Assert.Same(to.shape3D, FM.SelectedShape3D);
@@ -148,7 +138,7 @@ public class Engine3DTests : IDisposable
         string file = null;
         try
         {
-            Start("saved.nes");
+            TestScene.Paused("saved.nes");
             var p = Sprite().shape3D;
             p.sizeZ = 24;
             p.alpha = 0.5f;
@@ -166,7 +156,7 @@ public class Engine3DTests : IDisposable
 
         try
         {
-            Start("saved.nes");
+            TestScene.Paused("saved.nes");
             var to = Sprite();
             Assert.Equal(24, to.shape3D.sizeZ);
             Assert.Equal(new Vector3(3, 0, 0), to.shape3D.deltaSpeed[1]);

@@ -71,6 +71,21 @@ public static class TestScene
         Player.Load();
     }
 
+    /// <summary>
+    /// Loads the scene, opens a hand-made ROM (three shapes: two background rows and the sprite)
+    /// and pauses it once its frames show, as the editors expect.
+    /// </summary>
+    public static void Paused(string rom)
+    {
+        Load();
+        Nes3D.Emulator.Ins.Open(Rom(rom));
+        var fm = Nes3D.Engine3D.FrameManager.Ins;
+        Xunit.Assert.True(WaitUntil(() => Nes3D.Engine.Ins.IsRunning && fm.frameCounter > 2 && fm.shapeCount == 3));
+        Nes3D.Emulator.Ins.Pause();
+        Xunit.Assert.True(WaitUntil(() => Nes3D.Engine.Ins.IsPaused));
+        Player.Step(2);
+    }
+
     /// <summary>Steps frames until cond holds, at most maxFrames; returns whether it held.</summary>
     public static bool WaitUntil(Func<bool> cond, int maxFrames = 300)
     {

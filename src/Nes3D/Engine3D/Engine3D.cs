@@ -103,23 +103,16 @@ namespace Nes3D.Engine3D
             {
                 Clear();
                 if (!File.Exists(path)) return;
-                try
+                Data3DN data;
+                using (var f = File.OpenRead(path))
+                    data = Serializer.Deserialize<Data3DN>(f);
+                foreach (var p in data.patterns)
                 {
-                    Data3DN data;
-                    using (var f = File.OpenRead(path))
-                        data = Serializer.Deserialize<Data3DN>(f);
-                    foreach (var p in data.patterns)
-                    {
-                        if (p.tiles.Count == 0 || p.list.Count == 0) continue;
-                        foreach (var p3 in p.list) p3.pattern = p;
-                        Store(p);
-                    }
-                    Debug.Log("3DN loaded: " + path + " (" + patterns.Count + " patterns)");
+                    if (p.tiles.Count == 0 || p.list.Count == 0) continue;
+                    foreach (var p3 in p.list) p3.pattern = p;
+                    Store(p);
                 }
-                catch (Exception e)
-                {
-                    Debug.LogWarning("3DN unreadable: " + path + ": " + e.Message);
-                }
+                Debug.Log("3DN loaded: " + path + " (" + patterns.Count + " patterns)");
             }
         }
     }
