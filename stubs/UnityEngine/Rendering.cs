@@ -141,21 +141,10 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        Material instance;
         readonly MaterialPropertyBlock block = new MaterialPropertyBlock();
 
         public bool enabled { get; set; } = true;
         public Material sharedMaterial { get; set; }
-        /// <summary>This renderer's own copy of sharedMaterial, made on first use.</summary>
-        public Material material
-        {
-            get
-            {
-                if (!ReferenceEquals(instance, sharedMaterial) && !(sharedMaterial is null)) sharedMaterial = instance = new Material(sharedMaterial);
-                return sharedMaterial;
-            }
-            set { sharedMaterial = instance = value; }
-        }
         public void GetPropertyBlock(MaterialPropertyBlock properties) { properties.CopyFrom(block); }
         public void SetPropertyBlock(MaterialPropertyBlock properties) { block.CopyFrom(properties); }
     }
@@ -232,14 +221,12 @@ namespace UnityEngine
         public Color GetColor(string name) { return sheet.GetColor(name); }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
     /// <summary>Keeps its pixels, row by row from the bottom.</summary>
@@ -269,11 +256,6 @@ namespace UnityEngine
             return pixels[y * width + x];
         }
         public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height");
-            pixels = (Color32[])colors.Clone();
-        }
         public void Apply() { }
     }
 

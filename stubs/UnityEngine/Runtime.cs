@@ -3,7 +3,6 @@
 // that the player or a test's own call sets.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Text;
 
@@ -11,12 +10,10 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float deltaTime { get; private set; } = 1f / 60;
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float time { get; private set; }
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 
         internal static void Advance()
         {
@@ -212,7 +209,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return up[(int)key]; }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static float GetAxis(string axisName) { lock (axes) return axes.TryGetValue(axisName, out var v) ? v : 0; }
 
         internal static void EndFrame()

@@ -25,7 +25,6 @@ namespace UnityEngine.XR
     {
         static TrackingSpaceType space;
         public static bool SetTrackingSpaceType(TrackingSpaceType trackingSpaceType) { space = trackingSpaceType; return true; }
-        public static TrackingSpaceType GetTrackingSpaceType() { return space; }
     }
 
     public static class InputTracking

@@ -151,12 +151,10 @@ namespace UnityEngine.UI
     {
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
         public class OnChangeEvent : UnityEvent<string> { }
-        public class SubmitEvent : UnityEvent<string> { }
         string current = "";
 
         public OnValidateInput onValidateInput { get; set; }
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public string text
         {
             get { return current; }
