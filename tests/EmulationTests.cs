@@ -127,7 +127,9 @@ public class EmulationTests : IDisposable
         var state = Path.Combine(TestScene.Home, "state.txt");
         Emu.SaveState(state);
         state = Path.ChangeExtension(state, "sav");
-        Assert.True(TestScene.WaitUntil(() => File.Exists(state)));
+        // The engine drops a command set while it saves a state, so the next waits for the save.
+        Assert.True(TestScene.WaitUntil(() => Engine.RomPath == state && File.Exists(state)));
+        Player.Step();
 
         var other = TestScene.Rom("second.nes", seed: 9);
         Open(other, "second.nes");
