@@ -1,5 +1,6 @@
 // Stand-in for the engine's player and its scene: builds in code the objects the scripts' fields
-// name, wires those fields, and runs the frame loop at 60 Hz until the window closes.
+// name, wires those fields, joins the controls to their handlers as the scene's events do, and runs
+// the frame loop at 60 Hz until the window closes.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -10,6 +11,7 @@ using System.Threading;
 using Nes3D;
 using Nes3D.UI;
 using Nes3D.Utils;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -27,7 +29,7 @@ namespace UnityEngine
             typeof(HedgehogTeam.EasyTouch.EasyTouch), typeof(CameraControl), typeof(RotEffect),
             typeof(CameraResolution), typeof(CursorManager), typeof(UIController),
             typeof(SettingController), typeof(EditorController), typeof(VRRaycaster),
-            typeof(OVRResetOrientation), typeof(OVRWaitCursor),
+            typeof(OVRResetOrientation), typeof(OVRWaitCursor), typeof(EventSystems.EventSystem),
         };
 
         /// <summary>The choices the scene gives its dropdowns (by script and field).</summary>
@@ -64,7 +66,15 @@ namespace UnityEngine
             for (; lua != null && frame < 120 && !(Engine.Ins.IsRunning && Nes3D.Engine3D.FrameManager.Ins.shapeCount > 0); ++frame)
                 Step();
             using var env = lua == null ? null : new XLua.LuaEnv();
-            env?.DoString(File.ReadAllText(lua));
+            try
+            {
+                env?.DoString(File.ReadAllText(lua));
+            }
+            catch (Exception e)
+            {
+                // A failing file is logged; the game runs on.
+                Debug.LogException(e);
+            }
             for (; frame < frames && !Application.HasQuit; ++frame)
                 Step();
             return Close() ? 0 : 1;
@@ -86,6 +96,7 @@ namespace UnityEngine
                     Make(typeof(Camera), "Main Camera", go).gameObject.tag = "MainCamera";
                 Wire(Add(go, type));
             }
+            Join();
             foreach (var go in roots)
                 go.SetActive(true);
             Step();
@@ -124,6 +135,90 @@ namespace UnityEngine
             PlayerLoop.DestroyAll();
             scene.Clear();
             return quit;
+        }
+
+        static T Find<T>()
+        {
+            return scene.OfType<T>().First();
+        }
+
+        /// <summary>A control the scene holds beside the scripts' fields.</summary>
+        static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            return (T)Make(typeof(T), name, parent);
+        }
+
+        static void OnClick(GameObject go, UnityAction call)
+        {
+            go.AddComponent<Image>();
+            go.AddComponent<Button>().onClick.AddListener(call);
+        }
+
+        /// <summary>
+        /// Joins each control to the handler that the scene's event calls, making the controls that
+        /// only the scene holds: the frame-rate field, the preset name fields, the navigation
+        /// buttons, the texture tool and restore, and the menu on the UI panel.
+        /// </summary>
+        static void Join()
+        {
+            var s = Find<SettingController>();
+            s.quality.onValueChanged.AddListener(s.GraphicQualityChanged);
+            s.vrMode.onValueChanged.AddListener(s.VRDropdownChanged);
+            s.vSync.onValueChanged.AddListener(s.VSyncChanged);
+            s.gameSpeed.onValueChanged.AddListener(s.SpeedSliderChanged);
+            s.volume.onValueChanged.AddListener(s.SoundSliderChanged);
+            s.samePalette.onValueChanged.AddListener(s.SamePaletteChanged);
+            s.tolerance.onEndEdit.AddListener(s.ToleranceChanged);
+            s.autoLayering.onValueChanged.AddListener(s.AutoLayeringChanged);
+            s.tilting.onValueChanged.AddListener(s.TiltingChanged);
+            s.scanDirection.onValueChanged.AddListener(s.ScanDirectionChanged);
+            Child<InputField>(s.gameObject, "frameRate").onEndEdit.AddListener(s.FrameRateChanged);
+
+            var e = Find<EditorController>();
+            e.mode.onValueChanged.AddListener(e.OnModeChange);
+            e.deformToggle.onValueChanged.AddListener(e.OnDeformChanged);
+            e.texToggle.onValueChanged.AddListener(e.OnTexChanged);
+            e.trackButton.onClick.AddListener(e.OnTracking);
+            OnClick(e.adjustButton, e.OnApplyClick);
+            OnClick(e.deleteButton, e.OnDeleteClick);
+            OnClick(e.mergeButton, e.OnMergeClick);
+            OnClick(e.delete_mergeButton, e.OnDelMergeClick);
+            OnClick(e.createButton, e.OnCreateClick);
+            OnClick(e.cloneButton, e.OnCloneClick);
+            Child<Button>(e.navigationPanel, "back").onClick.AddListener(e.OnBackClick);
+            Child<Button>(e.navigationPanel, "next").onClick.AddListener(e.OnNextClick);
+            foreach (var b in e.saveButtons.Concat(e.saveAnimButtons))
+                Child<InputField>(b.gameObject, "name").onEndEdit.AddListener(b.GetComponent<NameChangeableButton>().ChangeName);
+
+            var t = e.texEditor;
+            t.copyButton.onClick.AddListener(t.OnCopyClick);
+            t.pasteButton.onClick.AddListener(t.OnPasteClick);
+            t.reverseButton.onClick.AddListener(t.OnReverseClick);
+            t.selectedColor.onClick.AddListener(t.OnSelectColor);
+            t.mode.onValueChanged.AddListener(t.OnModeChanged);
+            var tool = Child<Dropdown>(t.gameObject, "tool");
+            tool.AddOptions(new List<string> { "Pen", "Fill", "Picker" });
+            tool.onValueChanged.AddListener(t.OnToolChanged);
+            Child<Button>(t.gameObject, "restore").onClick.AddListener(t.OnRestoreClick);
+
+            // The menu, shown again by a click on the cursor's panel trigger while a game runs.
+            var ui = Find<UIController>();
+            OnClick(Find<CursorManager>().panelTrigger, ui.EnablePanel);
+            var emu = Find<Emulator>();
+            var cam = Find<CameraControl>();
+            var commands = new Dictionary<string, UnityAction>
+            {
+                { "Play", emu.Play }, { "Pause", emu.Pause }, { "TogglePlayPause", emu.TogglePlayPause },
+                { "Reset", emu.Reset }, { "QuickSave", emu.QuickSave }, { "QuickLoad", emu.QuickLoad },
+                { "Save3DN", emu.Save3DN }, { "Quit", emu.Quit }, { "ToggleScreen", emu.ToggleScreen },
+                { "ToggleMode", cam.ToggleMode }, { "ResetView", cam.ResetView }, { "AdjustResolution", () => cam.AdjustResolution() },
+            };
+            var path = Child<InputField>(ui.panel, "path");
+            commands.Add("Open", () => emu.Open(path.text));
+            commands.Add("SaveState", () => emu.SaveState(path.text));
+            commands.Add("LoadState", () => emu.LoadState(path.text));
+            foreach (var c in commands)
+                Child<Button>(ui.panel, c.Key).onClick.AddListener(c.Value);
         }
 
         static Component Add(GameObject go, Type type)
@@ -172,7 +267,8 @@ namespace UnityEngine
                     {
                         if (!Usable(ft))
                             continue;
-                        var value = Field(ft, f.Name, owner);
+                        // RotEffect tilts the view: the object under which Video3D shows the shapes.
+                        var value = owner is RotEffect ? Find<Nes3D.Engine3D.Video3D>().transform : Field(ft, f.Name, owner);
                         f.SetValue(owner, value);
                         if (value is Dropdown d && Choices.TryGetValue(t.Name + "." + f.Name, out var choices))
                             d.AddOptions(choices.ToList());

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 7: the 3D editor and the texture editor through the handlers the panels call, on a paused
+/// Issue 7: the 3D editor and the texture editor through the panels' controls, on a paused
 /// game. The ROM shows row 0 and row 16 (the same eight tiles) and a sprite between them.
 /// </summary>
 public class EditorTests : IDisposable
@@ -50,15 +50,18 @@ public class EditorTests : IDisposable
         foreach (var k in keys) Input.SetKey(k, false);
     }
 
-    static void Enter(InputField f, string typed) { f.text = ""; f.Type(typed); }
+    static void Enter(InputField f, string typed) { TestScene.Enter(f, typed); }
 
-    static void Click(Button b, bool ctrl = false)
+    static void Click(Component c, bool ctrl = false)
     {
         Input.SetKey(KeyCode.LeftControl, ctrl);
-        EventSystem.current.SetSelectedGameObject(b.gameObject);
-        b.onClick.Invoke();
+        TestScene.Click(c);
         Input.SetKey(KeyCode.LeftControl, false);
     }
+
+    static void Click(GameObject button) { Click(button.transform); }
+
+    void Nav(string button) { Click(TestScene.Control<Button>(ed.navigationPanel.transform, button)); }
 
     bool Masked(Component c) => c.transform.Cast<Transform>().Any(t => t.name == ed.mask.name && t.gameObject.activeSelf);
 
@@ -74,7 +77,7 @@ public class EditorTests : IDisposable
     public void TileModeCreatesAPatternOfTheSelectedTilesWithThePanelValues()
     {
         Open("create.nes");
-        ed.OnModeChange((int)SelectionMode.Tile);
+        ed.mode.value = (int)SelectionMode.Tile;
         Assert.Equal(SelectionMode.Tile, FM.Mode);
         var row = FM.GetShape(0).shape;
         var tiles = GameObject.Find("Shapes").GetComponentsInChildren<TileObject>().Where(t => t.shape == row);
@@ -82,7 +85,7 @@ public class EditorTests : IDisposable
         Player.Step();
         Assert.Equal((2, true, false), (FM.SelectedTiles.Count, ed.createButton.activeSelf, ed.adjustButton.activeSelf));
         Enter(ed.depth, "12");
-        Frames(ed.OnCreateClick);
+        Frames(() => Click(ed.createButton));
         // Both rows hold the two tiles: each shows them as a shape of their own.
         Assert.Equal(new[] { 12, 12 }, FM.OnlineFrame.shape3Ds.Where(p => p.shape.tiles.Count == 2).Select(p => p.sizeZ));
         Assert.Equal(5, FM.shapeCount);
@@ -97,7 +100,7 @@ public class EditorTests : IDisposable
         Enter(ed.dOffsetZ[1], "2-e");
         Assert.Equal(("125", "-0.51", "2"), (ed.depth.text, ed.alpha.text, ed.dOffsetZ[1].text));
 
-        ed.OnNextClick();
+        Nav("next");
         Assert.Equal(FM.GetShape(0), FM.SelectedShape3D);
         Assert.Equal(("8", "1", "0"), (ed.depth.text, ed.scale[1].text, ed.dOffsetZ[1].text));
         Assert.Equal(((int)ZLayer.Background, true), (ed.layer.value, ed.enable.isOn));
@@ -107,7 +110,7 @@ public class EditorTests : IDisposable
         Enter(ed.dSpeedY[2], "3");
         ed.fn.isOn = true;
         ed.layer.value = (int)ZLayer.Far;
-        Frames(ed.OnApplyClick);
+        Frames(() => Click(ed.adjustButton));
         var p = FM.SelectedShape3D;
         Assert.Equal((0.5f, -4f, true, ZLayer.Far, 3f), (p.alpha, p.offset.z, p.fn, p.layer, p.deltaSpeed[2].y));
         Assert.Same(p, FM.GetShapeWithTag("hero"));
@@ -118,13 +121,13 @@ public class EditorTests : IDisposable
         Assert.Equal((true, true, false, false), (Masked(ed.alpha), Masked(ed.offset[2]), Masked(ed.depth), Masked(ed.offset[0])));
         Assert.Equal("1", ed.alpha.text);
         Enter(ed.depth, "20");
-        Frames(ed.OnApplyClick);
+        Frames(() => Click(ed.adjustButton));
         Assert.Equal(new[] { 20, 20 }, FM.SelectedShape3Ds.Select(x => x.sizeZ));
         Assert.Equal(new[] { 0.5f, 1f }, FM.SelectedShape3Ds.Select(x => x.alpha));
         // Typing into a masked field lifts its mask: Apply then writes it to both.
         Enter(ed.alpha, "0.25");
         Assert.False(Masked(ed.alpha));
-        Frames(ed.OnApplyClick);
+        Frames(() => Click(ed.adjustButton));
         Assert.Equal(new[] { 0.25f, 0.25f }, FM.SelectedShape3Ds.Select(x => x.alpha));
     }
 
@@ -133,20 +136,20 @@ public class EditorTests : IDisposable
     {
         Open("merge.nes");
         // Row 0 stored: row 16, the same tiles, follows it.
-        Frames(() => { FM.SelectedShape3D = FM.GetShape(0); ed.OnApplyClick(); });
+        Frames(() => { FM.SelectedShape3D = FM.GetShape(0); Click(ed.adjustButton); });
         SelectRows();
         Player.Step();
         Assert.True(ed.mergeButton.activeSelf && ed.delete_mergeButton.activeSelf);
-        Frames(ed.OnMergeClick);
+        Frames(() => Click(ed.mergeButton));
         Assert.Equal((2, 2), (Engine3D.patterns.Count, FM.shapeCount));
 
         FM.SelectedShape3D = Shape(16);
-        Frames(ed.OnDeleteClick);
+        Frames(() => Click(ed.deleteButton));
         Assert.Equal((1, 3), (Engine3D.patterns.Count, FM.shapeCount));
 
         // Delete-and-merge also drops the row pattern the selection used.
         SelectRows();
-        Frames(ed.OnDelMergeClick);
+        Frames(() => Click(ed.delete_mergeButton));
         Assert.Equal(16, Engine3D.patterns.Single().tiles.Count);
         Assert.Equal(2, FM.shapeCount);
     }
@@ -155,10 +158,10 @@ public class EditorTests : IDisposable
     public void NavigationTrackingStepsCloneAndCtrlHotkeys()
     {
         Open("keys.nes");
-        ed.OnNextClick();
-        ed.OnNextClick();
+        Nav("next");
+        Nav("next");
         Assert.Equal(FM.GetShape(1), FM.SelectedShape3D);
-        ed.OnBackClick();
+        Nav("back");
         Assert.Equal(FM.GetShape(0), FM.SelectedShape3D);
         Keys(KeyCode.LeftControl, KeyCode.RightArrow);
         Assert.Equal(FM.GetShape(1), FM.SelectedShape3D);
@@ -171,12 +174,12 @@ public class EditorTests : IDisposable
         // Tracking hides the panel; a new form met meanwhile takes the panel values.
         FM.SelectedShape3D = Shape(1, false);
         Enter(ed.depth, "5");
-        ed.OnTracking();
+        Click(ed.trackButton);
         Player.Step();
         Assert.Equal((true, "Stop", false), (FM.tracker.Running, ed.trackButton.GetComponentInChildren<Text>().text, ed.propertyPanel.activeSelf));
         Frames(ed.ForwardOneFrame);
         Assert.Equal(5, Engine3D.patterns.Single(p => p.trackable)[0].sizeZ);
-        ed.OnTracking();
+        Click(ed.trackButton);
         Player.Step();
         Assert.Equal((false, "Track", true), (FM.tracker.Running, ed.trackButton.GetComponentInChildren<Text>(true).text, ed.propertyPanel.activeSelf));
 
@@ -225,14 +228,15 @@ public class EditorTests : IDisposable
 
         // A renamed preset keeps its name across a restart (settings are saved at quit).
         Func<NameChangeableButton> name = () => ed.saveButtons[2].GetComponent<NameChangeableButton>();
-        name().ChangeName("Tall");
-        name().ChangeName(" ");
+        Func<InputField> field = () => TestScene.Control<InputField>(ed.saveButtons[2], "name");
+        Enter(field(), "Tall");
+        Enter(field(), " ");
         Assert.Equal(("Tall", "Tall"), (name().GetComponentInChildren<Text>().text, presets[2].name));
         Close();
         Player.Load();
         ed = UnityEngine.Object.FindObjectOfType<EditorController>();
         Assert.Equal("Tall", name().GetComponentInChildren<Text>().text);
-        name().ChangeName("Preset 3");
+        Enter(field(), "Preset 3");
     }
 
     static int[] Pixels(TextureData t) => Enumerable.Range(0, t.w * t.h).Select(i => t.GetPixel(i % t.w, i / t.w)).ToArray();
@@ -242,7 +246,7 @@ public class EditorTests : IDisposable
     {
         float s = te.container.sizeDelta.x / te.texData.w;
         var at = (Vector2)te.grid.transform.position + new Vector2((x + 0.5f) * s, -(y + 0.5f) * s);
-        te.grid.OnPointerClick(new PointerEventData(EventSystem.current) { position = at });
+        TestScene.Click(te.grid, at);
     }
 
     static int Real(int i) => TextureData.Color2Int(TexEditorController.GetRealColor(i));
@@ -268,31 +272,32 @@ public class EditorTests : IDisposable
         te.sizeButtons[0].onClick.Invoke();
         te.colorButtons[3].onClick.Invoke();
         for (int y = 0; y < 8; y++) Draw(te, 3, y);
-        te.OnToolChanged(1);
+        var tool = TestScene.Control<Dropdown>(te, "tool");
+        tool.value = 1;
         te.colorButtons[1].onClick.Invoke();
         Draw(te, 0, 0);
         Assert.Equal((24, 8, 32), (Pixels(tex).Count(c => c == 1), Pixels(tex).Count(c => c == 3), Pixels(tex).Count(c => c == 2)));
         // The picker tool takes a pixel's colour for the pen.
-        te.OnToolChanged(2);
+        tool.value = 2;
         Draw(te, 3, 3);
-        te.OnToolChanged(0);
+        tool.value = 0;
         Draw(te, 7, 0);
         Assert.Equal(3, tex.GetPixel(7, 7));
 
-        te.OnCopyClick();
-        te.OnRestoreClick();
+        Click(te.copyButton);
+        Click(TestScene.Control<Button>(te, "restore"));
         Assert.Equal(Pixels(def), Pixels(tex));
-        te.OnPasteClick();
+        Click(te.pasteButton);
         Assert.Equal(3, tex.GetPixel(7, 7));
         // Reverse clears every drawn pixel; a second one brings back the shape's own.
-        te.OnReverseClick();
+        Click(te.reverseButton);
         Assert.All(Pixels(tex), c => Assert.Equal(0, c));
-        te.OnReverseClick();
+        Click(te.reverseButton);
         Assert.Equal(Pixels(def), Pixels(tex));
 
         // Direct mode draws the picker's colour; a swatch gives its real colour.
-        te.OnModeChanged(1);
-        te.OnSelectColor();
+        te.mode.value = 1;
+        Click(te.selectedColor);
         Assert.Equal((TextureData.Format.Direct, true), (tex.format, te.picker.gameObject.activeSelf));
         te.picker.Color32 = new Color32(255, 0, 0, 255);
         Draw(te, 0, 0);
@@ -303,13 +308,16 @@ public class EditorTests : IDisposable
 
         // Scrolling zooms by a tenth; the grid's cells follow.
         float w = te.container.sizeDelta.x;
-        te.OnScroll(new PointerEventData(EventSystem.current) { scrollDelta = new Vector2(0, 1) });
+        EventSystem.PointerTarget = te.grid.gameObject;
+        Input.SetAxis("Mouse ScrollWheel", 0.1f);
+        Player.Step();
+        EventSystem.PointerTarget = null;
         Assert.Equal(w * 1.1f, te.container.sizeDelta.x, 3);
         Draw(te, 2, 0);
         Assert.Equal(Real(2), tex.GetPixel(2, 7));
 
         var drawn = Pixels(tex);
-        Frames(ed.OnApplyClick);
+        Frames(() => Click(ed.adjustButton));
         Assert.Equal(drawn, Pixels(FM.SelectedShape3D.tex));
     }
 }

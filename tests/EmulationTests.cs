@@ -9,8 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the emulator's commands through Emulator's public methods, as the menu calls them, in
-/// the scene the player builds.
+/// Issue 3: the emulator's commands from the menu on the UI panel, in the scene the player builds.
 /// </summary>
 public class EmulationTests : IDisposable
 {
@@ -30,7 +29,7 @@ public class EmulationTests : IDisposable
     /// <summary>Opens a file from the menu and waits until its game runs under romName.</summary>
     static void Open(string path, string romName)
     {
-        Emu.Open(path);
+        TestScene.Menu("Open", path);
         Assert.True(TestScene.WaitUntil(() => Engine.IsRunning && Engine.RomName == romName && Engine.frameCounter > 2));
     }
 
@@ -61,20 +60,20 @@ public class EmulationTests : IDisposable
     public void PausePlayAndSteppingWhilePaused()
     {
         Open(TestScene.Rom("pause.nes"), "pause.nes");
-        Emu.Pause();
+        TestScene.Menu("Pause");
         Assert.True(TestScene.WaitUntil(() => Engine.IsPaused));
         Assert.Equal(0, FramesDuring(10));
 
         Emu.RunFrame(3);
         Assert.Equal(3, FramesDuring(5));
 
-        Emu.Play();
+        TestScene.Menu("Play");
         Assert.True(TestScene.WaitUntil(() => Engine.IsRunning));
         Assert.InRange(Rate(60), 45, 75);
 
-        Emu.TogglePlayPause();
+        TestScene.Menu("TogglePlayPause");
         Assert.True(TestScene.WaitUntil(() => Engine.IsPaused));
-        Emu.TogglePlayPause();
+        TestScene.Menu("TogglePlayPause");
         Assert.True(TestScene.WaitUntil(() => Engine.IsRunning));
     }
 
@@ -83,7 +82,7 @@ public class EmulationTests : IDisposable
     {
         Open(TestScene.Rom("reset.nes"), "reset.nes");
         Assert.True(TestScene.WaitUntil(() => Engine.frameCounter > 30));
-        Emu.Reset();
+        TestScene.Menu("Reset");
         Assert.True(TestScene.WaitUntil(() => Engine.frameCounter < 10));
         Assert.True(Engine.IsRunning);
     }
@@ -125,7 +124,7 @@ public class EmulationTests : IDisposable
         var first = TestScene.Rom("first.nes", seed: 1);
         Open(first, "first.nes");
         var state = Path.Combine(TestScene.Home, "state.txt");
-        Emu.SaveState(state);
+        TestScene.Menu("SaveState", state);
         state = Path.ChangeExtension(state, "sav");
         // The engine drops a command set while it saves a state, so the next waits for the save.
         Assert.True(TestScene.WaitUntil(() => Engine.RomPath == state && File.Exists(state)));
@@ -133,12 +132,12 @@ public class EmulationTests : IDisposable
 
         var other = TestScene.Rom("second.nes", seed: 9);
         Open(other, "second.nes");
-        Emu.Open(state);
+        TestScene.Menu("Open", state);
         Assert.True(TestScene.WaitUntil(() => Engine.RomName == "first.nes" && Engine.IsRunning && Shows(first)));
         Assert.True(TestScene.WaitUntil(() => TestScene.Logged("Analytics: Load Save name=first.nes")));
 
         Open(other, "second.nes");
-        Emu.LoadState(state);
+        TestScene.Menu("LoadState", state);
         Assert.True(TestScene.WaitUntil(() => Engine.RomName == "first.nes" && Engine.IsRunning && Shows(first)));
     }
 
@@ -148,13 +147,13 @@ public class EmulationTests : IDisposable
         var quick = Path.Combine(Info.Ins.PathQuickSav, "quick.sav");
         File.Delete(quick);
         Open(TestScene.Rom("quick.nes"), "quick.nes");
-        Emu.QuickLoad();
+        TestScene.Menu("QuickLoad");
         Assert.True(TestScene.WaitUntil(() => TestScene.Logged("MsgBox: Error: quick.sav not found")));
 
-        Emu.QuickSave();
+        TestScene.Menu("QuickSave");
         Assert.True(TestScene.WaitUntil(() => File.Exists(quick)));
         Open(TestScene.Rom("other.nes"), "other.nes");
-        Emu.QuickLoad();
+        TestScene.Menu("QuickLoad");
         Assert.True(TestScene.WaitUntil(() => Engine.RomName == "quick.nes" && Engine.IsRunning));
     }
 
@@ -164,7 +163,7 @@ public class EmulationTests : IDisposable
         var settings = Path.Combine(Application.persistentDataPath, "settings.dat");
         File.Delete(settings);
         SettingManager.Ins.Volume = 0.25f;
-        Emu.Quit();
+        TestScene.Menu("Quit");
         Assert.True(TestScene.WaitUntil(() => Application.HasQuit));
         Assert.True(File.Exists(settings));
         SettingManager.Ins.Load();

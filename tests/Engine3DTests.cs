@@ -135,10 +135,11 @@ public class Engine3DTests : IDisposable
     [Fact]
     public void AnAdjustedShapeIsSavedAndComesBackAfterRestart()
     {
+        // A zipped ROM whose entry sits in a folder: its 3DN file does too.
         string file = null;
         try
         {
-            TestScene.Paused("saved.nes");
+            TestScene.Paused("saved.zip", "roms/saved.nes");
             var p = Sprite().shape3D;
             p.sizeZ = 24;
             p.alpha = 0.5f;
@@ -148,15 +149,15 @@ public class Engine3DTests : IDisposable
             p.AdjustPattern();
             Emulator.Ins.RunFrame(1);
             Assert.True(TestScene.WaitUntil(() => Sprite().shape3D.sizeZ == 24));
-            Emulator.Ins.Save3DN();
-            file = Info.Ins.Path3DN + "saved.nes.3dn";
+            TestScene.Menu("Save3DN");
+            file = Info.Ins.Path3DN + "roms/saved.nes.3dn";
             Assert.True(TestScene.WaitUntil(() => File.Exists(file)));
         }
         finally { Player.Close(); }
 
         try
         {
-            TestScene.Paused("saved.nes");
+            TestScene.Paused("saved.zip", "roms/saved.nes");
             var to = Sprite();
             Assert.Equal(24, to.shape3D.sizeZ);
             Assert.Equal(new Vector3(3, 0, 0), to.shape3D.deltaSpeed[1]);
@@ -173,7 +174,7 @@ public class Engine3DTests : IDisposable
             to.shape3D.AdjustPattern();
             Emulator.Ins.RunFrame(1);
             Assert.True(TestScene.WaitUntil(() => Shown().Count == 16));
-            Emulator.Ins.Save3DN();
+            TestScene.Menu("Save3DN");
             Assert.True(TestScene.WaitUntil(() => File.Exists(Path.ChangeExtension(file, "bak"))));
         }
         finally { Player.Close(); }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using InControl;
 using Nes3D;
 using UnityEngine;
@@ -99,6 +98,11 @@ public class InputTests : IDisposable
         int stop = x;
         Player.Step(10);
         Assert.InRange(x, stop, stop + 3);
+
+        // Player 2's pad reaches the game too.
+        Attach("Pad 1");
+        Attach("Pad 2").SetControl(InputControlType.DPadRight, 1);
+        Assert.True(TestScene.WaitUntil(() => x >= stop + 10, 120));
     }
 
     [Fact]
@@ -225,8 +229,8 @@ public class InputTests : IDisposable
         {
             SettingManager.Ins.Tilting = true;
             Player.Step(2);
-            var effect = UnityEngine.Object.FindObjectOfType<RotEffect>();
-            var tran = (Transform)typeof(RotEffect).GetField("tran", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(effect);
+            // The view tilts: the shapes Video3D shows.
+            var tran = GameObject.Find("Shapes").transform;
 
             Hold(KeyCode.UpArrow, KeyCode.LeftArrow);
             Player.Step(20);

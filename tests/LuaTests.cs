@@ -156,7 +156,8 @@ public class LuaTests : IDisposable
         var rom = TestScene.Rom(Path.Combine(dir, "game.nes"));
         File.WriteAllText(Path.Combine(dir, "report.lua"), @"
             local pad = CS.Nes3D.Gamepads.Ins[0]
-            print('lua: rom ' .. CS.Nes3D.Info.Ins.RomName .. ', left key ' .. pad:GetBindingTexts(0)[0])");
+            print('lua: rom ' .. CS.Nes3D.Info.Ins.RomName .. ', left key ' .. pad:GetBindingTexts(0)[0])
+            local p = CS.Nes3D.SettingManager.LayerP(1)");
 
         var psi = new ProcessStartInfo("dotnet") { WorkingDirectory = dir, RedirectStandardOutput = true, RedirectStandardError = true };
         foreach (var arg in new[] { typeof(Emulator).Assembly.Location, "--r=" + rom, "--lua=report.lua", "--frames=30" })
@@ -165,7 +166,11 @@ public class LuaTests : IDisposable
         var err = p.StandardError.ReadToEndAsync();
         string log = p.StandardOutput.ReadToEnd();
         Assert.True(p.WaitForExit(60000));
+        // The script's error is logged; the game runs on and quits as usual, saving the settings.
         Assert.Equal(0, p.ExitCode);
-        Assert.Contains("lua: rom game.nes, left key Left Arrow", log + err.Result);
+        log += err.Result;
+        Assert.Contains("lua: rom game.nes, left key Left Arrow", log);
+        Assert.Contains("invalid arguments to Nes3D.SettingManager.LayerP constructor!", log);
+        Assert.True(File.Exists(Path.Combine(dir, "Nes3D_Data", "Persistent", "settings.dat")));
     }
 }

@@ -48,18 +48,19 @@ public class SettingsViewTests : IDisposable
     public void PanelChangesTakeEffectAndSurviveARestart()
     {
         var p = Panel;
-        p.GraphicQualityChanged(4);
-        p.VSyncChanged(2);
-        p.FrameRateChanged("30");
-        p.FrameRateChanged("fast");
-        p.SpeedSliderChanged(2);
-        p.SoundSliderChanged(0.5f);
-        p.SamePaletteChanged(false);
-        p.ToleranceChanged("-5");
-        p.ToleranceChanged("x");
-        p.AutoLayeringChanged(false);
-        p.TiltingChanged(false);
-        p.ScanDirectionChanged(2);
+        p.quality.value = 4;
+        p.vSync.value = 2;
+        var frameRate = TestScene.Control<UnityEngine.UI.InputField>(p, "frameRate");
+        TestScene.Enter(frameRate, "30");
+        TestScene.Enter(frameRate, "fast");
+        p.gameSpeed.value = 2;
+        p.volume.value = 0.5f;
+        p.samePalette.isOn = false;
+        TestScene.Enter(p.tolerance, "-5");
+        TestScene.Enter(p.tolerance, "x");
+        p.autoLayering.isOn = false;
+        p.tilting.isOn = false;
+        p.scanDirection.value = 2;
         S.SavedPattern3D[4].name = "Jump";
         S.SavedPattern3D[4].p3D.scale = new Vector3(2, 0, 1);
         Player.Step();
@@ -136,14 +137,14 @@ public class SettingsViewTests : IDisposable
     {
         Player.Step(60);
         int recentered = InputTracking.recenterCount;
-        Panel.VRDropdownChanged(1);
+        Panel.vrMode.value = 1;
         Assert.True(TestScene.WaitUntil(() => InputTracking.recenterCount > recentered, 60));
         Assert.Equal("Oculus", XRSettings.loadedDeviceName);
         Assert.True(XRSettings.enabled);
         // The view is nearer with a headset.
         Assert.Equal(120 * Video3D.Ins.SceneScale, Cam.Distance, 3);
 
-        Panel.VRDropdownChanged(0);
+        Panel.vrMode.value = 0;
         Player.Step(60);
         Assert.Equal("", XRSettings.loadedDeviceName);
         Assert.Equal(70, Camera.main.fieldOfView);
@@ -183,7 +184,7 @@ public class SettingsViewTests : IDisposable
         var cam = Cam.transform;
         Assert.True((cam.position + cam.forward * Cam.Distance - Cam.Target).magnitude < 0.01f);
 
-        Cam.ResetView();
+        TestScene.Menu("ResetView");
         Assert.Equal(new Vector3(0.81f, 0.81f, 0), Cam.Rot.content);
         Assert.Equal(200 * Video3D.Ins.SceneScale, Cam.Distance, 3);
     }
@@ -218,7 +219,7 @@ public class SettingsViewTests : IDisposable
         Assert.NotEmpty(faded);
         Assert.All(faded, t => Assert.True(t.shape.bg));
 
-        Cam.ToggleMode();
+        TestScene.Menu("ToggleMode");
         Assert.True(Cam.IsTPV);
     }
 
@@ -250,12 +251,14 @@ public class SettingsViewTests : IDisposable
     public void ScreenResolutionAndHeadsetHelpers()
     {
         bool full = Screen.fullScreen;
-        Emulator.Ins.ToggleScreen();
+        TestScene.Menu("ToggleScreen");
         Assert.Equal(!full, Screen.fullScreen);
-        Cam.AdjustResolution(720);
-        Player.Step();
+        // The window resized by the user, then fitted to 10:9 at most 1080 high.
+        Screen.SetResolution(1000, 720, full);
+        TestScene.Menu("AdjustResolution");
         Assert.Equal((800, 720), (Screen.width, Screen.height));
-        Cam.AdjustResolution(2000);
+        Screen.SetResolution(2400, 2000, full);
+        TestScene.Menu("AdjustResolution");
         Assert.Equal((1200, 1080), (Screen.width, Screen.height));
 
         // The headset remote recenters once per press.

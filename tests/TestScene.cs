@@ -5,7 +5,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using Nes3D.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
 /// Helpers every test shares: a private home folder for the program's files, captured log lines,
@@ -40,9 +43,9 @@ public static class TestScene
     /// <summary>
     /// Writes an iNES file: header "NES\x1A", one 16 KB PRG bank and one 8 KB CHR bank whose first
     /// `tiles` tiles are non-empty (their bytes depend on seed). A relative path lands in Home; a
-    /// ".zip" path gets a zip holding the ROM as "game.nes". Returns the full path.
+    /// ".zip" path gets a zip holding the ROM as entry. Returns the full path.
     /// </summary>
-    public static string Rom(string path, int tiles = 8, byte seed = 1)
+    public static string Rom(string path, int tiles = 8, byte seed = 1, string entry = "game.nes")
     {
         if (!Path.IsPathRooted(path))
             path = Path.Combine(Home, path);
@@ -54,7 +57,7 @@ public static class TestScene
         {
             File.Delete(path);
             using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
-            using (var s = zip.CreateEntry("game.nes").Open())
+            using (var s = zip.CreateEntry(entry).Open())
                 s.Write(rom, 0, rom.Length);
         }
         else
@@ -75,16 +78,49 @@ public static class TestScene
     /// Loads the scene, opens a hand-made ROM (three shapes: two background rows and the sprite)
     /// and pauses it once its frames show, as the editors expect.
     /// </summary>
-    public static void Paused(string rom)
+    public static void Paused(string rom, string entry = "game.nes")
     {
         Load();
-        Nes3D.Emulator.Ins.Open(Rom(rom));
+        Nes3D.Emulator.Ins.Open(Rom(rom, entry: entry));
         var fm = Nes3D.Engine3D.FrameManager.Ins;
         Xunit.Assert.True(WaitUntil(() => Nes3D.Engine.Ins.IsRunning && fm.frameCounter > 2 && fm.shapeCount == 3));
         Nes3D.Emulator.Ins.Pause();
         Xunit.Assert.True(WaitUntil(() => Nes3D.Engine.Ins.IsPaused));
         Player.Step(2);
     }
+
+    /// <summary>A user's click: the pointer moves onto target (to at, else a pixel on) and the left
+    /// button goes down there for a frame.</summary>
+    public static void Click(Component target, Vector2? at = null)
+    {
+        Input.mousePosition = at.HasValue ? (Vector3)at.Value : Input.mousePosition + Vector3.right;
+        EventSystem.PointerTarget = target.gameObject;
+        Input.SetMouseButton(0, true);
+        Player.Step();
+        Input.SetMouseButton(0, false);
+        EventSystem.PointerTarget = null;
+    }
+
+    /// <summary>A command from the UI panel's menu (shown again first if a game hid it); a path is
+    /// typed into the menu's path field first.</summary>
+    public static void Menu(string command, string path = null)
+    {
+        var panel = UIController.Ins.panel;
+        if (!panel.activeSelf)
+            Click(CursorManager.Ins.panelTrigger.transform);
+        if (path != null)
+            Enter(Control<InputField>(panel.transform, "path"), path);
+        Click(Control<Button>(panel.transform, command));
+    }
+
+    /// <summary>The control of that name under parent.</summary>
+    public static T Control<T>(Component parent, string name) where T : Component
+    {
+        return parent.GetComponentsInChildren<T>(true).First(c => c.name == name);
+    }
+
+    /// <summary>Clears the field, then types text and leaves it.</summary>
+    public static void Enter(InputField f, string typed) { f.text = ""; f.Type(typed); }
 
     /// <summary>Steps frames until cond holds, at most maxFrames; returns whether it held.</summary>
     public static bool WaitUntil(Func<bool> cond, int maxFrames = 300)

@@ -1,6 +1,6 @@
 // Stand-in for the NES emulation core (a native library in the original). An NES is a device, so
 // this plain core computes each frame from its input: the ROM's CHR tiles laid out as the
-// background, one sprite moved by the pad, and a tone while a pad button is held.
+// background, one sprite moved by either player's pad, and a tone while a pad button is held.
 using System;
 using System.IO;
 
@@ -81,7 +81,8 @@ namespace Nes3D.DefaultCore
 
         public void RunFrame()
         {
-            int pad = input == null ? 0 : input(0);
+            // Both ports: either player moves the sprite.
+            int pad = input == null ? 0 : input(0) | input(1);
             // Bits: A 0, B 1, Select 2, Start 3, Up 4, Down 5, Left 6, Right 7.
             spriteY = Math.Clamp(spriteY + ((pad >> 5) & 1) - ((pad >> 4) & 1), 0, 232);
             spriteX = Math.Clamp(spriteX + ((pad >> 7) & 1) - ((pad >> 6) & 1), 0, 248);

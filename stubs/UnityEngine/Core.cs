@@ -453,7 +453,8 @@ namespace UnityEngine
     /// <summary>The host's frame loop (not in the engine's API): the player and tests drive it.</summary>
     public static class PlayerLoop
     {
-        static readonly float[] audio = new float[2048];
+        // A frame's output at 44.1 kHz: 735 stereo samples.
+        static readonly float[] audio = new float[735 * 2];
         internal static float[] AudioBuffer { get { return audio; } }
 
         static bool Runs(MonoBehaviour b) { return !b.destroyed && b.started && b.isActiveAndEnabled; }
@@ -501,7 +502,7 @@ namespace UnityEngine
             Coroutine.running.Clear();
             Input.Reset();
             Application.ResetQuit();
-            EventSystems.EventSystem.PointerOverUI = false;
+            EventSystems.EventSystem.PointerTarget = null;
             XR.XRSettings.LoadDeviceByName("None");
             XR.XRSettings.enabled = false;
             Screen.SetResolution(1200, 1080, false);

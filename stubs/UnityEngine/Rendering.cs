@@ -273,7 +273,7 @@ namespace UnityEngine
 
     public class AudioListener : Behaviour
     {
-        /// <summary>The last frame's output: OnAudioFilterRead ran on a stereo buffer of 2048 floats.</summary>
+        /// <summary>The last frame's output: OnAudioFilterRead ran on a buffer of 735 stereo samples.</summary>
         public static void GetOutputData(float[] samples, int channel)
         {
             var buf = PlayerLoop.AudioBuffer;

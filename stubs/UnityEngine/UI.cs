@@ -151,10 +151,12 @@ namespace UnityEngine.UI
     {
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
         public class OnChangeEvent : UnityEvent<string> { }
+        public class SubmitEvent : UnityEvent<string> { }
         string current = "";
 
         public OnValidateInput onValidateInput { get; set; }
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public string text
         {
             get { return current; }
@@ -171,7 +173,7 @@ namespace UnityEngine.UI
         }
 
         /// <summary>Host stand-in for typing: each character passes onValidateInput ('\0' drops it),
-        /// then onValueChanged is raised once if the text changed.</summary>
+        /// then onValueChanged is raised once if the text changed; leaving the field raises onEndEdit.</summary>
         public void Type(string chars)
         {
             var t = current;
@@ -181,6 +183,7 @@ namespace UnityEngine.UI
                 if (c != '\0') t += c;
             }
             SetText(t, true);
+            onEndEdit.Invoke(current);
         }
     }
 }

@@ -83,7 +83,7 @@ namespace Nes3D.Engine3D
                     data.patterns.AddRange(patterns);
                     Serializer.Serialize(mem, data);
                 }
-                Directory.CreateDirectory(Info.Ins.Path3DN);
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 if (File.Exists(path))
                     File.Copy(path, Path.ChangeExtension(path, Info.Ins["bak_ext"]), true);
                 File.WriteAllBytes(path, mem.ToArray());

@@ -6,7 +6,7 @@ namespace Nes3D.Engine3D
     /// <summary>
     /// Each frame: ticks the engine, takes the newest converted frame and shows its shapes as scene
     /// objects (a parent per Pattern3D, a child per tile with BoxCollider, TileObject and
-    /// MeshRenderer), reused from frame to frame; then lets the camera follow.
+    /// MeshRenderer) under this object, reused from frame to frame; then lets the camera follow.
     /// </summary>
     public class Video3D : MonoBehaviour
     {
@@ -44,6 +44,7 @@ namespace Nes3D.Engine3D
             if (normalMal == null) normalMal = new Material(Shader.Find("Nes3D/Tile"));
             if (tranMal == null) tranMal = new Material(Shader.Find("Nes3D/TileTransparent"));
             root = new GameObject("Shapes").transform;
+            root.SetParent(transform, false);
         }
 
         void Update()
