@@ -157,7 +157,7 @@ namespace UnityEngine
         /// <summary>
         /// Joins each control to the handler that the scene's event calls, making the controls that
         /// only the scene holds: the frame-rate field, the preset name fields, the navigation
-        /// buttons, the texture tool and restore, and the menu on the UI panel.
+        /// buttons, the texture tool and restore, the message box's OK and the menu on the UI panel.
         /// </summary>
         static void Join()
         {
@@ -204,6 +204,7 @@ namespace UnityEngine
             // The menu, shown again by a click on the cursor's panel trigger while a game runs.
             var ui = Find<UIController>();
             OnClick(Find<CursorManager>().panelTrigger, ui.EnablePanel);
+            Child<Button>(ui.msgBox, "OK").onClick.AddListener(ui.CloseMsgBox);
             var emu = Find<Emulator>();
             var cam = Find<CameraControl>();
             var commands = new Dictionary<string, UnityAction>

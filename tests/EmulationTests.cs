@@ -149,6 +149,12 @@ public class EmulationTests : IDisposable
         Open(TestScene.Rom("quick.nes"), "quick.nes");
         TestScene.Menu("QuickLoad");
         Assert.True(TestScene.WaitUntil(() => TestScene.Logged("MsgBox: Error: quick.sav not found")));
+        // The error stays until its OK is clicked.
+        var box = Nes3D.UI.UIController.Ins.msgBox;
+        Player.Step(200);
+        Assert.True(box.activeSelf);
+        TestScene.Click(TestScene.Control<UnityEngine.UI.Button>(box.transform, "OK"));
+        Assert.False(box.activeSelf);
 
         TestScene.Menu("QuickSave");
         Assert.True(TestScene.WaitUntil(() => File.Exists(quick)));
