@@ -207,17 +207,16 @@ namespace UnityEngine
             Child<Button>(ui.msgBox, "OK").onClick.AddListener(ui.CloseMsgBox);
             var emu = Find<Emulator>();
             var cam = Find<CameraControl>();
+            var path = Child<InputField>(ui.panel, "path");
             var commands = new Dictionary<string, UnityAction>
             {
                 { "Play", emu.Play }, { "Pause", emu.Pause }, { "TogglePlayPause", emu.TogglePlayPause },
                 { "Reset", emu.Reset }, { "QuickSave", emu.QuickSave }, { "QuickLoad", emu.QuickLoad },
                 { "Save3DN", emu.Save3DN }, { "Quit", emu.Quit }, { "ToggleScreen", emu.ToggleScreen },
                 { "ToggleMode", cam.ToggleMode }, { "ResetView", cam.ResetView }, { "AdjustResolution", () => cam.AdjustResolution() },
+                { "Open", () => emu.Open(path.text) }, { "SaveState", () => emu.SaveState(path.text) },
+                { "LoadState", () => emu.LoadState(path.text) },
             };
-            var path = Child<InputField>(ui.panel, "path");
-            commands.Add("Open", () => emu.Open(path.text));
-            commands.Add("SaveState", () => emu.SaveState(path.text));
-            commands.Add("LoadState", () => emu.LoadState(path.text));
             foreach (var c in commands)
                 Child<Button>(ui.panel, c.Key).onClick.AddListener(c.Value);
         }
