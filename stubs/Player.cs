@@ -175,6 +175,7 @@ namespace UnityEngine
             Child<InputField>(s.gameObject, "frameRate").onEndEdit.AddListener(s.FrameRateChanged);
 
             var e = Find<EditorController>();
+            e.enable.isOn = true; // a shape shows by default, as a new toggle starts in the engine's editor
             e.mode.onValueChanged.AddListener(e.OnModeChange);
             e.deformToggle.onValueChanged.AddListener(e.OnDeformChanged);
             e.texToggle.onValueChanged.AddListener(e.OnTexChanged);

@@ -87,7 +87,7 @@ public class EditorTests : IDisposable
         Enter(ed.depth, "12");
         Frames(() => Click(ed.createButton));
         // Both rows hold the two tiles: each shows them as a shape of their own.
-        Assert.Equal(new[] { 12, 12 }, FM.OnlineFrame.shape3Ds.Where(p => p.shape.tiles.Count == 2).Select(p => p.sizeZ));
+        Assert.Equal(new[] { (12, true), (12, true) }, FM.OnlineFrame.shape3Ds.Where(p => p.shape.tiles.Count == 2).Select(p => (p.sizeZ, p.enable)));
         Assert.Equal(5, FM.shapeCount);
     }
 
