@@ -313,8 +313,11 @@ public class EditorTests : IDisposable
         Player.Step();
         EventSystem.PointerTarget = null;
         Assert.Equal(w * 1.1f, te.container.sizeDelta.x, 3);
+        var shown = te.img.sprite;
         Draw(te, 2, 0);
         Assert.Equal(Real(2), tex.GetPixel(2, 7));
+        // The redraw destroys the sprite and texture it replaces.
+        Assert.True(shown == null && shown.texture == null);
 
         var drawn = Pixels(tex);
         Frames(() => Click(ed.adjustButton));

@@ -123,6 +123,9 @@ public class EmulationTests : IDisposable
     {
         var first = TestScene.Rom("first.nes", seed: 1);
         Open(first, "first.nes");
+        // A state that can't be written shows the error, and the engine goes on to the next command.
+        TestScene.Menu("SaveState", Path.Combine(TestScene.Home, "missing", "state.txt"));
+        Assert.True(TestScene.WaitUntil(() => TestScene.Logged("MsgBox: Error: Could not find a part of the path")));
         var state = Path.Combine(TestScene.Home, "state.txt");
         TestScene.Menu("SaveState", state);
         state = Path.ChangeExtension(state, "sav");

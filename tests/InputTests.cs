@@ -66,14 +66,14 @@ public class InputTests : IDisposable
         Assert.Equal(1 | 128, Pads.State);
         Assert.Equal(1 | 8 | 128, Pads[0].RawState);
 
-        // Player 1 has only controller defaults: its A cancels player 0's A, its Up adds.
+        // Player 1 has only controller defaults: its A, held with player 0's A, stays held; its Up adds.
         Attach("Pad 1");
         var pad = Attach("Pad 2");
         pad.SetControl(InputControlType.Action1, 1);
         pad.SetControl(InputControlType.DPadUp, 1);
         Player.Step(2);
         Assert.Equal(1 | 16, Pads[1].State);
-        Assert.Equal(128 | 16, Pads.State);
+        Assert.Equal(1 | 128 | 16, Pads.State);
     }
 
     [Fact]
@@ -242,6 +242,12 @@ public class InputTests : IDisposable
             Release(KeyCode.UpArrow, KeyCode.LeftArrow);
             Player.Step(80);
             Assert.Equal(0f, Quaternion.Angle(tran.rotation, Quaternion.identity), 2);
+
+            // On the shapes' parent, each held frame's sequence replaces the one before: one runs.
+            Hold(KeyCode.UpArrow);
+            Player.Step(5);
+            Assert.Equal(1, DG.Tweening.ShortcutExtensions.DOComplete(tran.parent));
+            Release(KeyCode.UpArrow);
         }
         finally
         {

@@ -174,8 +174,8 @@ namespace Nes3D {
 
     public void SetCmd(CMD newCMD, string newParam) {
       // One slot: a newer command replaces one the worker has not taken.
-      cmd = newCMD;
       param = newParam;
+      cmd = newCMD;
     }
 
     #region Frame Process
@@ -393,9 +393,13 @@ namespace Nes3D {
     }
     public void SaveState(string path) {
       if(state != STATE.STOP) {
-        File.WriteAllBytes(path, core.SaveState());
-        // Afterwards RomPath names the state file.
-        RomPath = path;
+        try {
+          File.WriteAllBytes(path, core.SaveState());
+          // Afterwards RomPath names the state file.
+          RomPath = path;
+        } catch(Exception e) {
+          UIController.Ins.MsgBox(e, true);
+        }
         Play();
       }
     }

@@ -112,6 +112,12 @@ namespace Nes3D
             gamepads[1].SaveConfig();
         }
 
+        void OnDestroy()
+        {
+            InputManager.OnDeviceDetached -= OnDeviceDetached;
+            InputManager.OnActiveDeviceChanged -= AssignController;
+        }
+
         void OnApplicationQuit()
         {
             SaveConfig();
@@ -254,11 +260,11 @@ namespace Nes3D
         }
 
         /// <summary>
-        /// XOR means a button held on both players cancels out. Example: 0x01 ^ 0x09 = 0x08.
+        /// A button held on either player is held. Example: 0x01 | 0x09 = 0x09.
         /// </summary>
         public int State
         {
-            get { return gamepads[0].State ^ gamepads[1].State; }
+            get { return gamepads[0].State | gamepads[1].State; }
         }
 
         public Gamepad this[int index]

@@ -29,6 +29,11 @@ namespace Nes3D
             lighting.color = SettingManager.Ins.Light.Color;
         }
 
+        void OnDestroy()
+        {
+            SettingManager.Ins.PropertyChanged -= OnValueChanged;
+        }
+
         public void OnValueChanged(object sender, System.ComponentModel.PropertyChangedEventArgs args)
         {
             // PropertyChanged may be raised off the main thread, and the Light can only be touched

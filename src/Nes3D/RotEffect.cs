@@ -27,6 +27,10 @@ namespace Nes3D
             enabled = SettingManager.Ins.Tilting;
         }
 
+        void OnDestroy()
+        {
+            SettingManager.Ins.PropertyChanged -= OnSettingChanged;
+        }
 
         void OnSettingChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {

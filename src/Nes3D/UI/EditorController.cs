@@ -226,6 +226,10 @@ namespace Nes3D.UI
 
             SettingManager.Ins.PropertyChanged += OnSettingChanged;
         }
+        void OnDestroy()
+        {
+            SettingManager.Ins.PropertyChanged -= OnSettingChanged;
+        }
         void OnSettingChanged(object sender, PropertyChangedEventArgs e)
         {
             // The handler is marshalled through RunInMainThread because it rewrites Unity UI text

@@ -420,10 +420,14 @@ namespace Nes3D.UI
         {
             if(pattern3D != null)
             {
+                // Each redraw makes a new texture and sprite, so the previous ones are destroyed.
+                if (img.sprite != null && img.sprite.texture == tex)
+                    Destroy(img.sprite);
+                if (tex != null)
+                    Destroy(tex);
                 tex = texData.ToTexture(pattern3D.shape.palIndex, 230);
                 tex.Apply();
 
-                // A new texture and sprite are made on every redraw.
                 img.sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0, 0));
             }
         }
