@@ -228,6 +228,11 @@ namespace Nes3D
 			StartCoroutine(SetVRMode());
 		}
 
+		void OnDestroy()
+		{
+			SettingManager.Ins.PropertyChanged -= OnSettingChanged;
+		}
+
 		void OnEnable()
 		{
 			EasyTouch.On_Swipe += On_Swipe;

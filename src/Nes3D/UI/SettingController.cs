@@ -43,6 +43,11 @@ namespace Nes3D.UI
             scanDirection.SetValue(SettingManager.Ins.ScanDirection);
         }
 
+        void OnDestroy()
+        {
+            SettingManager.Ins.PropertyChanged -= OnSettingChanged;
+        }
+
         private void OnSettingChanged(object sender, System.ComponentModel.PropertyChangedEventArgs args)
         {
             // PropertyChanged may be raised off the main thread, and Unity UI controls may only be
