@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 7: the 3D editor and the texture editor through the panels' controls, on a paused
+/// The 3D editor and the texture editor through the panels' controls, on a paused
 /// game. The ROM shows row 0 and row 16 (the same eight tiles) and a sprite between them.
 /// </summary>
 public class EditorTests : IDisposable

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the emulator's commands from the menu on the UI panel, in the scene the player builds.
+/// The emulator's commands from the menu on the UI panel, in the scene the player builds.
 /// </summary>
 public class EmulationTests : IDisposable
 {

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: the 3D engine. Scene tests run the program on a hand-made ROM (its CHR tiles 0..7 show
+/// The 3D engine. Scene tests run the program on a hand-made ROM (its CHR tiles 0..7 show
 /// on rows 0 and 16, one sprite at 124,112); rule tests feed the converter tiles of their own.
 /// </summary>
 public class Engine3DTests : IDisposable

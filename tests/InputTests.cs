@@ -7,7 +7,7 @@ using Xunit;
 using Id = Nes3D.Gamepads.ActionIdent;
 
 /// <summary>
-/// Issue 4: the two players' pads and remapping, from key presses and controllers given through
+/// The two players' pads and remapping, from key presses and controllers given through
 /// the stand-ins, in the scene the player builds.
 /// </summary>
 public class InputTests : IDisposable

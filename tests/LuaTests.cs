@@ -9,7 +9,7 @@ using XLua;
 using Xunit;
 
 /// <summary>
-/// Issue 8: Lua scripts reaching the program's classes through the generated wraps, run on the live
+/// Lua scripts reaching the program's classes through the generated wraps, run on the live
 /// objects of the scene the player builds; results come back as the chunk's return values.
 /// </summary>
 public class LuaTests : IDisposable

@@ -12,7 +12,7 @@ using UnityEngine.XR;
 using Xunit;
 
 /// <summary>
-/// Issue 5: the settings panel, each setting at its reader, and everything that shows the scene,
+/// The settings panel, each setting at its reader, and everything that shows the scene,
 /// in the scene the player builds.
 /// </summary>
 public class SettingsViewTests : IDisposable

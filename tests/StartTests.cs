@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 2: the program started as a user starts it, on ROM files made by hand.
+/// The program started as a user starts it, on ROM files made by hand.
 /// </summary>
 public class StartTests
 {
