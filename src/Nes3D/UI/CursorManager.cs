@@ -91,7 +91,7 @@ namespace Nes3D.UI
                     // In VR the mouse is scaled from window pixels to eye-texture pixels, since
                     // the camera renders at eye-texture size; e.g. y=540 on a 1080-high window
                     // with a 1440 eye texture gives 720.
-                    ps = mousePos / Screen.height * (float)UnityEngine.XR.XRSettings.eyeTextureHeight;
+                    ps = mousePos / Screen.height * UnityEngine.XR.XRSettings.eyeTextureHeight;
                 }
                 else
                 {

@@ -292,7 +292,7 @@ namespace Nes3D.UI
         {
             // Palette entries are grouped by four: the shape's palIndex 2 with index 3 reads
             // colour 11. Black is returned when no pattern is selected.
-            return pattern3D == null ? (Color32)Color.black : FrameManager.Ins.OnlineFrame.colorPalette.ToColor((int)index + pattern3D.shape.palIndex*4);
+            return pattern3D == null ? (Color32)Color.black : FrameManager.Ins.OnlineFrame.colorPalette.ToColor(index + pattern3D.shape.palIndex*4);
         }
 
         public void OnCopyClick()
@@ -462,7 +462,7 @@ namespace Nes3D.UI
             {
                 // Runs every frame from Update, so the mode dropdown, swatches and paste button
                 // track dc without explicit refreshes.
-                mode.SetValue((int)dc.texFormat);
+                mode.SetValue(dc.texFormat);
 
                 var colors = selectedColor.colors;
                 Color c = dc.texFormat == 0 ? GetRealColor(dc.color) : TextureData.Int2Color(dc.color);
