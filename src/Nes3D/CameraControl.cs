@@ -133,7 +133,7 @@ namespace Nes3D
 			// At scene scale 1 this is 200, or 120 with a headset.
 			distance[0] = distance[1] = 200 * Video3D.Ins.SceneScale * (VrMode > 0 ? 0.6f : 1);
 			// Only the third-person target is reset; the first-person one follows FpvShape.
-			target[0].content = new Vector3(128, 120, 0);
+			target[0].content = root;
 			Camera.main.transform.localRotation = Quaternion.identity;
 			Camera.main.transform.localPosition = Vector3.zero;
 
@@ -264,9 +264,8 @@ namespace Nes3D
 
 		public void On_Pinch(Gesture gesture)
 		{
-            float d = Time.deltaTime * gesture.deltaPinch * 0.7f;
-            Distance += d;
-        }
+			Distance += Time.deltaTime * gesture.deltaPinch * 0.7f;
+		}
 
 		public void On_Swipe(Gesture gesture)
 		{
@@ -347,16 +346,16 @@ namespace Nes3D
 			float sf = 0;
 			if(Gamepads.Ins.ZoomInPressed)
 			{
-				Distance -= 1 * Video3D.Ins.SceneScale;
+				Distance -= Video3D.Ins.SceneScale;
 			}
 			else if(Gamepads.Ins.ZoomOutPressed)
 			{
-				Distance += 1 * Video3D.Ins.SceneScale;
+				Distance += Video3D.Ins.SceneScale;
 			}
 			else if((sf = Input.GetAxis("Mouse ScrollWheel")) != 0 && !VRRaycaster.Ins.IsOverUI())
 			{
 				// A wheel step of 0.1 over 0.016 s at scale 1 zooms 3.2 units.
-				Distance -= Time.deltaTime * sf * 2000f * 1 * Video3D.Ins.SceneScale;
+				Distance -= Time.deltaTime * sf * 2000f * Video3D.Ins.SceneScale;
 			}
 			#endregion
 		}
@@ -388,7 +387,7 @@ namespace Nes3D
 							// Reading the block first keeps each renderer's other property values.
 							mr.GetPropertyBlock(block);
 							mr.sharedMaterial = Video3D.Ins.tranMal;
-							block.SetFloat(Video3D.ids[(int)(Video3D.ShaderPropertyID.TRANS)], 0.5f);
+							block.SetFloat(Video3D.ids[(int)Video3D.ShaderPropertyID.TRANS], 0.5f);
 							mr.SetPropertyBlock(block);
 						}
 					}

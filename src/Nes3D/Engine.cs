@@ -62,11 +62,11 @@ namespace Nes3D {
       get; private set;
     }
 
-    private static double emuStep = (1.0 / 60.0);
-    private static double lowBound = (emuStep / 2);
+    private static double emuStep = defEmuStep;
+    private static double lowBound = emuStep / 2;
     public long cycle = 0;
     private const double defFre = 60.0;
-    private const double defEmuStep = (1.0 / 60.0);
+    private const double defEmuStep = 1.0 / 60.0;
     public int frameCounter;
     public volatile int frameToRun;
     private float speed;
@@ -121,7 +121,7 @@ namespace Nes3D {
         speed = value;
         // Each speed step adds 7.5 Hz: speed 2 gives 1/75 s per frame and a core speed of 75/60 =
         // 1.25.
-        emuStep = (1 / (defFre + speed * 7.5));
+        emuStep = 1 / (defFre + speed * 7.5);
         // A frame counts as due 1 ms before its time.
         lowBound = emuStep - 0.001;
         core.SetSpeed((float)(defEmuStep / emuStep));
